@@ -1,0 +1,55 @@
+using GarnoTor.Device.Properties;
+using System.IO;
+
+namespace GarnoTor.Device
+{
+    /// <summary>
+    /// A 32-byte layout holding only the base model and date header.
+    /// </summary>
+    public class CSwift6 : BaseDevice
+    {
+        public const int c_iConfigLen = 32;
+
+        public override bool IsCorrect
+        {
+            get { return base.IsCorrect; }
+        }
+
+
+        public CSwift6()
+        {
+        }
+
+        public override void RenderParameters(Stream stream)
+        {
+            base.RenderParameters(stream);
+        }
+    }
+
+    /// <summary>
+    /// 44 bytes: the Swift6 header plus a CNrfConfigV2 block. IsCorrect is inherited, so NrfConfig
+    /// is never checked there.
+    /// </summary>
+    public class CSwiftIndoorBeacon : CSwift6
+    {
+        public const int c_iConfigLen = 44;
+        CNrfConfigV2 m_pcNrfConfig;
+
+        public CNrfConfigV2 NrfConfig
+        {
+            get { return m_pcNrfConfig; }
+            set { m_pcNrfConfig = value; }
+        }
+
+
+        public CSwiftIndoorBeacon()
+        {
+        }
+
+        public override void RenderParameters(Stream stream)
+        {
+            base.RenderParameters(stream);
+            NrfConfig.RenderParameters(stream);
+        }
+    }
+}
