@@ -48,7 +48,7 @@ using SyvaTo.Manager.User.FormProgress;
         private void OnVersionReply(object sender, XCMPReplyResult result, object value)
         {
             this.timer1.Stop();
-            if (result == XCMPReplyResult.OK)
+            if (result == XCMPReplyResult.Success)
             {
                 if (this.hardwareVersion == null)
                 {

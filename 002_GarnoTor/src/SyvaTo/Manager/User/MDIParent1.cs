@@ -10,15 +10,10 @@ using System.Globalization;
 using System.Xml.Serialization;
 using SyvaTo.Manager.User.Usb;
 using SyvaTo.Manager.User.FormProgress;
-using SyvaTo.Manager.User.UsbFirmware;
 using SyvaTo.Manager.User.Lan;
 using SyvaTo.Manager.firmware;
-using SyvaTo.Manager.User.UsbWrite;
-using GarnoTor;
 using GarnoTor.Device;
-using GarnoTor.Data;
 using GarnoTor.Device.Properties;
-using SyvaTo.Manager.User.Help;
 
 
 namespace SyvaTo.Manager.User
@@ -412,7 +407,7 @@ namespace SyvaTo.Manager.User
                 {
                     MessageBox.Show(Resource1.strCannotReadCodeplug);
                 }
-                lFormUsb.mConnection.Dispose();
+                lFormUsb.Session.Dispose();
             }
         }
         
@@ -568,7 +563,7 @@ namespace SyvaTo.Manager.User
                 // If SetProgTime refuses the value, nothing is sent.
                 if (((ChildForm)this.ActiveMdiChild).SetProgTime(DateTime.Now))
                 {
-                    UsbWriteConfigurationParameter lUsbWriteConfigurationParameters = new UsbWriteConfigurationParameter( strIP, ((ChildForm)this.ActiveMdiChild).theBaseDevice);
+                    Programming.DeviceWriteForm lUsbWriteConfigurationParameters = new Programming.DeviceWriteForm( strIP, ((ChildForm)this.ActiveMdiChild).theBaseDevice);
                     if (lUsbWriteConfigurationParameters.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         MessageBox.Show(Resource1.strDownloadingComplete);
@@ -578,7 +573,7 @@ namespace SyvaTo.Manager.User
                         MessageBox.Show(Resource1.strErrorDownloading);
                         ((ChildForm)this.ActiveMdiChild).SetProgTime(lTimeOrg);
                     }
-                    lUsbWriteConfigurationParameters.mConnection.Dispose();
+                    lUsbWriteConfigurationParameters.Session.Dispose();
                 }
             }
         }
@@ -766,8 +761,8 @@ namespace SyvaTo.Manager.User
                         return;
                     }
                 }
-                UpdateFirmware_Usb_wnd lUpdateFirmwareUsbWnd = new UpdateFirmware_Usb_wnd(strIP);
-                lUpdateFirmwareUsbWnd.m_fwBuf = lfwBuf;
+                Firmware.FirmwareUpdateForm lUpdateFirmwareUsbWnd = new Firmware.FirmwareUpdateForm(strIP);
+                lUpdateFirmwareUsbWnd.firmwareImage = lfwBuf;
                 if (lUpdateFirmwareUsbWnd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     MessageBox.Show(Resource1.strFwDownloadingComplete);
@@ -778,7 +773,7 @@ namespace SyvaTo.Manager.User
                 }
                 // The connection is disposed after the update dialog, whether or not the update
                 // succeeded.
-                lUpdateFirmwareUsbWnd.mConnection.Dispose();
+                lUpdateFirmwareUsbWnd.Session.Dispose();
             }
         }
 
@@ -887,7 +882,7 @@ namespace SyvaTo.Manager.User
 
         private void AboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            FormAbout lFormAbout = new FormAbout();
+            AboutBox lFormAbout = new AboutBox();
             lFormAbout.ShowDialog();
         }
 
