@@ -44,7 +44,7 @@ namespace SwiftBoard
                 Console.WriteLine("<- {0} ({1} bytes)", action, request.Length);
                 byte[] reply = Answer(action, request);
                 if (reply != null)
-                    Console.WriteLine("-> {0} ({1} bytes)", (Rep)reply[0], reply.Length);
+                    Console.WriteLine("-> {0} ({1} bytes)", action == Req.find ? "found" : ((Rep)reply[0]).ToString(), reply.Length);
                 return reply;
             }
         }

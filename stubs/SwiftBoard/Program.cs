@@ -54,7 +54,7 @@ namespace SwiftBoard
 
             Console.WriteLine("board: model {0}, codeplug {1} bytes, password {2}, hw \"{3}\", fw \"{4}\", radio id {5}",
                 board.Model, board.Codeplug.Length, string.IsNullOrEmpty(board.Password) ? "none" : "set",
-                Regex.Escape(board.HardwareVersion), Regex.Escape(board.FirmwareVersion), board.RadioId);
+                Escape(board.HardwareVersion), Escape(board.FirmwareVersion), board.RadioId);
 
             Socket udp = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             udp.EnableBroadcast = true;
@@ -67,6 +67,14 @@ namespace SwiftBoard
             Console.WriteLine("TCP {0}:{1} listening", address, RADIO_PORT);
             lan.Join();
             return 0;
+        }
+
+        private static string Escape(string text)
+        {
+            string escaped = "";
+            foreach (char c in text)
+                escaped += c < ' ' || c > '~' ? "\\u" + ((int)c).ToString("X4") : c.ToString();
+            return escaped;
         }
 
         private static void Serve(Board board, Socket udp)
