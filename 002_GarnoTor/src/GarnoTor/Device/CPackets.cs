@@ -1,3 +1,4 @@
+using GarnoTor.Device.Properties;
 using System.IO;
 
 namespace GarnoTor.Device

@@ -20,6 +20,11 @@ namespace GarnoTor.Device
         {
         }
 
+        public CSwift6(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+        }
+
         public override void RenderParameters(Stream stream)
         {
             base.RenderParameters(stream);
@@ -44,6 +49,12 @@ namespace GarnoTor.Device
 
         public CSwiftIndoorBeacon()
         {
+        }
+
+        public CSwiftIndoorBeacon(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+            NrfConfig = new CNrfConfigV2(pData, ref iOffset);
         }
 
         public override void RenderParameters(Stream stream)

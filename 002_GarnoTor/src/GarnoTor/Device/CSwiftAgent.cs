@@ -44,6 +44,14 @@ namespace GarnoTor.Device
         {
         }
 
+        public CSwiftAgent(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+            NetConfig = new CNetConfig(pData, ref iOffset);
+            NrfConfig = new CNrfConfig(pData, ref iOffset);
+            RS232Setting = new CRS232Setting(pData, ref iOffset);
+        }
+
         public override void RenderParameters(Stream stream)
         {
             base.RenderParameters(stream);

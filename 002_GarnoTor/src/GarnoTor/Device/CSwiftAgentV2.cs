@@ -27,6 +27,12 @@ namespace GarnoTor.Device
         {
         }
 
+        public CSwiftAgentV2(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+            Password = new CPassword(pData, ref iOffset);
+        }
+
         /// <summary>
         /// The password is written last, after all the version 1 fields.
         /// </summary>

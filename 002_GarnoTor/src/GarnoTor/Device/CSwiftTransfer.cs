@@ -28,6 +28,12 @@ namespace GarnoTor.Device
         {
         }
 
+        public CSwiftTransfer(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+            NrfConfig = new CNrfConfig(pData, ref iOffset);
+        }
+
         public override void RenderParameters(Stream stream)
         {
             base.RenderParameters(stream);
@@ -50,6 +56,11 @@ namespace GarnoTor.Device
         {
 
         }
+
+        public CSwiftAgentTransfer(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+        }
     }
 
     public class CSwiftUsbAgentTransfer : CSwiftTransfer
@@ -57,6 +68,11 @@ namespace GarnoTor.Device
         public CSwiftUsbAgentTransfer()
         {
 
+        }
+
+        public CSwiftUsbAgentTransfer(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
         }
     }
 
@@ -66,6 +82,11 @@ namespace GarnoTor.Device
         {
 
         }
+
+        public CSwiftTrackerTransfer(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+        }
     }
 
     public class CSwiftRetranslator : CSwiftTransfer
@@ -73,6 +94,11 @@ namespace GarnoTor.Device
         public CSwiftRetranslator()
         {
 
+        }
+
+        public CSwiftRetranslator(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
         }
     }
 }

@@ -8,6 +8,14 @@ namespace GarnoTor.Device
         public CSwiftAnalogAgent()
         {
         }
+        public CSwiftAnalogAgent(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+            NetConfig = new CNetConfig(pData, ref iOffset);
+            RS232Setting = new CRS232Setting(pData, ref iOffset);
+            ChannelsConfig = new CChannelsConfig(pData, ref iOffset);
+            AudioSetting = new CAudioSetting(pData, ref iOffset);
+        }
         public const int c_iConfigLen = 660;
         public CNetConfig NetConfig { get; set; }
         public CRS232Setting RS232Setting { get; set; }
@@ -63,6 +71,11 @@ namespace GarnoTor.Device
             : base()
         {
         }
+        public CSwiftAnalogAgentV2(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+            Password = new CPassword(pData, ref iOffset);
+        }
         public override void RenderParameters(Stream stream)
         {
             base.RenderParameters(stream);
@@ -101,6 +114,11 @@ namespace GarnoTor.Device
             : base()
         {
         }
+        public CSwiftAnalogAgentV3(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+            PinsSettings = new CPinsSettings(pData, ref iOffset);
+        }
         public override void RenderParameters(Stream stream)
         {
             base.RenderParameters(stream);
@@ -126,12 +144,20 @@ namespace GarnoTor.Device
             : base()
         {
         }
+        public CSwiftAnalogAgentV4(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
+        {
+        }
     }
 
     public class CSwiftAnalogAgentV5 : CSwiftAnalogAgentV4
     {
         public CSwiftAnalogAgentV5()
             : base()
+        {
+        }
+        public CSwiftAnalogAgentV5(byte[] pData, ref int iOffset)
+            : base(pData, ref iOffset)
         {
         }
     }

@@ -12,6 +12,12 @@ namespace GarnoTor.Device.Properties
             : base(c_iConfigLen)
         {
         }
+        public CAudioSetting(byte[] pData, ref int iOffset)
+            : base(c_iConfigLen, pData, ref iOffset)
+        {
+            ADCVolume = m_pcConfig[7];
+            DACVolume = -(m_pcConfig[8] & ~64);
+        }
         public const int c_iConfigLen = 16;
 
         public int ADCVolume { get; set; }

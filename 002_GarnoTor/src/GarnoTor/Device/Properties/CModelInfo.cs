@@ -53,6 +53,15 @@ namespace GarnoTor.Device.Properties
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CModelInfo() : base(c_iConfigLen) { }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public CModelInfo(byte[] pData, ref int iOffset) : base(c_iConfigLen, pData, ref iOffset)
+        {
+            int i = 4;
+            CodeplugVer = Helper.ReadLeUInt16(m_pcConfig, ref i);
+            SoftVerNumber = Helper.ReadUTF8(m_pcConfig, ref i, 10);
+            Model = (EModels)m_pcConfig[i];
+        }
+
         /// <summary>
         /// Метод вызывается при записи кодоплага в устройство.
         /// Формирует информацию для записи в устройство.

@@ -82,6 +82,18 @@ namespace GarnoTor.Device.Properties
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CNetConfig() : base(c_iConfigLen) { }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public CNetConfig(byte[] pData, ref int iOffset) : base(c_iConfigLen, pData, ref iOffset)
+        {
+            int i = 4;
+            IpAddress = Helper.ReadIPAddress(m_pcConfig, ref i);
+            GateWay = Helper.ReadIPAddress(m_pcConfig, ref i);
+            IpMask = Helper.ReadIPAddress(m_pcConfig, ref i);
+            i = 64;
+            NetName = Helper.ReadUTF8(m_pcConfig, ref i, 16);
+            HwAddress = Helper.ReadBeUInt64(m_pcConfig, ref i) >> 16;
+        }
+
         /// <summary>
         /// Метод вызывается при записи кодоплага в устройство. Формирует параметры сетевой конфигурации для записи в устройство. 
         /// </summary>

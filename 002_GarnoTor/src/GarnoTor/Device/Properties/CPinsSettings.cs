@@ -113,6 +113,14 @@ namespace GarnoTor.Device.Properties
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CPinsSettings() : base(c_iConfigLen) { }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public CPinsSettings(byte[] pData, ref int iOffset) : base(c_iConfigLen, pData, ref iOffset)
+        {
+            CsqDetectPin = (ECsqDetectPin)m_pcConfig[4];
+            PttPin = (EPttPin)m_pcConfig[5];
+            CsqDetectDelay = (ECsqDetectDelay)m_pcConfig[6];
+        }
+
         /// <summary>
         /// Метод вызывается при записи кодоплага в устройство.
         /// Формирует параметры конфигурации пинов для записи в устройство.

@@ -103,6 +103,22 @@ namespace GarnoTor.Device.Properties
             // same constant, so both must change together.
             m_ulMainCLock = d_MainClock_Garcia;
         }
+        public CRS232Setting(byte[] pData, ref int iOffset)
+            : base(c_iConfigLen, pData, ref iOffset)
+        {
+            int i = 4;
+            m_ulMainCLock = Helper.ReadLeUInt32(m_pcConfig, ref i);
+            BaudRate = (ERS232BaudRate)Helper.ReadLeUInt32(m_pcConfig, ref i);
+            uint uiControl = Helper.ReadLeUInt32(m_pcConfig, ref i);
+            ParityType = (ERS232ParityType)(uiControl & 0x0E00);
+            NumberOfStopBits = (ERS232NumberOfStopBits)(uiControl & 0x3000);
+            CharacterLength = (ERS232CharacterLength)(uiControl & 0x00C0);
+            UsartMode = (ERS232UsartMode)(uiControl & 0x000F);
+            TimeOut = (ERS232TimeOut)Helper.ReadLeUInt32(m_pcConfig, ref i);
+            TimeGuard = (ERS232TimeGuard)Helper.ReadLeUInt32(m_pcConfig, ref i);
+            DataDestinationAddress = new Radio(Helper.ReadLeUInt32(m_pcConfig, ref i));
+            MaxPduSize = (EMaxPduSize)Helper.ReadLeUInt32(m_pcConfig, ref i);
+        }
         /// <summary>
         /// Eight 32-bit words: the first (bytes 0-3) is left to CRC, then seven fields follow.
         /// </summary>

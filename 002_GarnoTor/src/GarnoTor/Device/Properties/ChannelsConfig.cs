@@ -9,6 +9,19 @@ namespace GarnoTor.Device.Properties
         {
             Channels = new CChannel[16];
         }
+        public CChannelsConfig(byte[] pData, ref int iOffset)
+            : base(c_iConfigLen, pData, ref iOffset)
+        {
+            Channels = new CChannel[16];
+            int channelConfig = Helper.ReadLeUInt16(m_pcConfig, 4);
+            int i = 4 + 2;
+            for (int ii = 0; ii < 16; ii++)
+            {
+                Channels[ii] = new CChannel();
+                Channels[ii].Enabled = (channelConfig & (1 << ii)) != 0;
+                Channels[ii].Name = Helper.ReadBigEndianUnicode(m_pcConfig, ref i, 30);
+            }
+        }
         public const int c_iConfigLen = 488;
         public CChannel[] Channels;
         public override void RenderParameters(Stream stream)

@@ -6,6 +6,7 @@ namespace GarnoTor.Device.Properties
     /// </summary>
     public enum EModels : byte
     {
+        UnknownDevice = 0,
         FS_5000 = 10,
         FS1000_232oIP = 6,
         FS1000_DATATRBO = 1,

@@ -11,6 +11,14 @@ namespace GarnoTor.Device.Properties
             : base(c_iConfigLen)
         {
         }
+        public CNrfConfig(byte[] pData, ref int iOffset)
+            : base(c_iConfigLen, pData, ref iOffset)
+        {
+            Channel = m_pcConfig[11];
+            NrfAirDataRate = (ENrfAirDataRate)(m_pcConfig[13] & 8);
+            NrfTxPower = (ENrfTxPower)(m_pcConfig[13] & 6);
+            NrfALnaGain = (ENrfALnaGain)(m_pcConfig[13] & 1);
+        }
         public const int c_iConfigLen = 32;
         public ENrfTxPower NrfTxPower { get; set; }
         public ENrfAirDataRate NrfAirDataRate { get; set; }
@@ -34,6 +42,15 @@ namespace GarnoTor.Device.Properties
         public CNrfConfigV2()
             : base(c_iConfigLen)
         {
+        }
+        public CNrfConfigV2(byte[] pData, ref int iOffset)
+            : base(c_iConfigLen, pData, ref iOffset)
+        {
+            ID = Helper.ReadLeUInt32(m_pcConfig, 4);
+            Channel = m_pcConfig[8];
+            NrfAirDataRate = (ENrfAirDataRate)(m_pcConfig[9] & 8);
+            NrfTxPower = (ENrfTxPower)(m_pcConfig[9] & 6);
+            NrfALnaGain = (ENrfALnaGain)(m_pcConfig[9] & 1);
         }
         public const int c_iConfigLen = 12;
         public uint ID { get; set; }
