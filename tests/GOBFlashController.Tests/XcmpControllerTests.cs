@@ -238,6 +238,7 @@ namespace GOBFlash.Controller.Tests
 
         [Theory]
         [InlineData(StartVectorAddress.Bootloader, "?02.00.00", true)]
+        [InlineData(StartVectorAddress.Bootloader, "?02.00.02", true)]
         [InlineData(StartVectorAddress.Bootloader, "?02.00.03", false)]
         [InlineData(StartVectorAddress.BottomFW, "?02.00.01", false)]
         [InlineData(StartVectorAddress.Bootloader, "?2", false)]
