@@ -81,6 +81,7 @@ namespace GOBFlash.Example
             catch (Exception e)
             {
                 Console.WriteLine("call failed: " + e.Message);
+                final = true;
             }
 
             bool waitFinal = command == "flash" || command == "test";

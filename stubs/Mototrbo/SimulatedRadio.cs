@@ -107,7 +107,11 @@ namespace Mototrbo
             {
                 if (protocol == DataProtocol.GOB_PROTOCOL)
                 {
-                    _session = reply.SessionID = ++_lastSession == 0 ? ++_lastSession : _lastSession;
+                    if (++_lastSession == 0)
+                    {
+                        _lastSession = 1;
+                    }
+                    _session = reply.SessionID = _lastSession;
                 }
                 else
                 {
