@@ -72,6 +72,26 @@ namespace SyvaTo.Manager.XNL_XCMP
         QuikCall = 11
     }
 
+    public delegate void MyEventHandler(object sender, object e);
+
+    /// <summary>
+    /// The board's answer to a codeplug write (an error reply gives Error).
+    /// </summary>
+    public enum FriendlyProgrammWriteResult
+    {
+        OK,
+        Error
+    }
+
+    /// <summary>
+    /// The board's answer to a firmware block or to the end of the firmware.
+    /// </summary>
+    public enum FriendlyProgrammFwWriteResult
+    {
+        OK,
+        Error
+    }
+
     /// <summary>
     /// nRadio identifies the radio being programmed. This fires once when the firmware write
     /// finishes.
