@@ -29,7 +29,7 @@ namespace GarnoTor.Tests
             var rs = new CRS232Setting
             {
                 BaudRate = CRS232Setting.ERS232BaudRate._19200, TimeOut = CRS232Setting.ERS232TimeOut._512,
-                TimeGuard = CRS232Setting.ERS232TimeGuard._64, DataDestinationAddress = new Radio(1234, 12),
+                TimeGuard = CRS232Setting.ERS232TimeGuard._64, DataDestinationAddress = new GarnoTor.Device.Radio(1234, 12),
                 MaxPduSize = CRS232Setting.EMaxPduSize._750, ParityType = CRS232Setting.ERS232ParityType.OddParity,
                 NumberOfStopBits = CRS232Setting.ERS232NumberOfStopBits._2_bit,
                 CharacterLength = CRS232Setting.ERS232CharacterLength._7_bits,
