@@ -37,5 +37,22 @@ namespace SyvaTo.Manager.User
 		{
 			return true;
 		}
+		// One caption and text box row of the pages laid out in code.
+		protected System.Windows.Forms.TextBox AddTextField(string name, string caption, int row, System.EventHandler changed)
+		{
+			System.Windows.Forms.Label label = new System.Windows.Forms.Label();
+			label.AutoSize = true;
+			label.Location = new System.Drawing.Point(12, 43 + row * 27);
+			label.Text = caption;
+			System.Windows.Forms.TextBox box = new System.Windows.Forms.TextBox();
+			box.Name = name;
+			box.Location = new System.Drawing.Point(160, 40 + row * 27);
+			box.Size = new System.Drawing.Size(150, 20);
+			if (changed != null)
+				box.TextChanged += changed;
+			this.Controls.Add(label);
+			this.Controls.Add(box);
+			return box;
+		}
 	}
 }

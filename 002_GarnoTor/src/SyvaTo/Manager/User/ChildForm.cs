@@ -81,12 +81,14 @@ namespace SyvaTo.Manager.User
                 case EModels.SwiftAgentWNrfPrg:
                     AddConfigControl(new UserControlNrfSettings(((CSwiftAgent)theBaseDevice).NrfConfig));
                     AddConfigControl(new UserControlNetConfig(((CSwiftAgent)theBaseDevice).NetConfig));
+                    AddConfigControl(new UserControlRS232Setting(((CSwiftAgent)theBaseDevice).RS232Setting));
                     break;
 
                 case EModels.SwiftAnalogAgent:
                     AddConfigControl(new UserControlNetConfig(((CSwiftAnalogAgent)theBaseDevice).NetConfig));
                     AddConfigControl(new UserControlChannelsConfig(((CSwiftAnalogAgent)theBaseDevice).ChannelsConfig));
                     AddConfigControl(new UserControlAudioSettings(((CSwiftAnalogAgent)theBaseDevice).AudioSetting));
+                    AddConfigControl(new UserControlRS232Setting(((CSwiftAnalogAgent)theBaseDevice).RS232Setting));
                     // Exact type checks, not "is", so a subclass of V5 gets no pins page; V4 and
                     // V5 must derive from CSwiftAnalogAgentV3 for the cast below.
                     if (theBaseDevice.GetType() == typeof(CSwiftAnalogAgentV3) ||

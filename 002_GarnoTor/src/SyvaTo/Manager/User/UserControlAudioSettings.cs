@@ -1,0 +1,62 @@
+using System;
+using System.Windows.Forms;
+
+using GarnoTor.Device.Properties;
+
+namespace SyvaTo.Manager.User
+{
+    /// <summary>
+    /// Audio page: the ADC and DAC volumes of one CAudioSetting.
+    /// </summary>
+    public class UserControlAudioSettings : BaseViewUserControl
+    {
+        CAudioSetting settingObj;
+
+        public UserControlAudioSettings(CAudioSetting theAudioSetting)
+        {
+            settingObj = theAudioSetting;
+            InitializeComponent();
+
+            textBoxADCVolume.Text = theAudioSetting.ADCVolume.ToString();
+            textBoxDACVolume.Text = theAudioSetting.DACVolume.ToString();
+
+            bModifiedFlag = false;
+            bUpdatedFlag = true;
+        }
+
+        private void TextChangedHandler(object sender, EventArgs e)
+        {
+            bModifiedFlag = true;
+            bUpdatedFlag = false;
+        }
+
+        public override bool UpdateData()
+        {
+            if (!bUpdatedFlag)
+            {
+                int adc, dac;
+                if (!int.TryParse(textBoxADCVolume.Text, out adc) || !int.TryParse(textBoxDACVolume.Text, out dac))
+                    return false;
+                settingObj.ADCVolume = adc;
+                settingObj.DACVolume = dac;
+                bUpdatedFlag = true;
+                bModifiedFlag = false;
+            }
+            return true;
+        }
+
+        private void InitializeComponent()
+        {
+            SuspendLayout();
+            label1.Text = "Audio";
+            textBoxADCVolume = AddTextField("textBoxADCVolume", "ADC volume", 0, TextChangedHandler);
+            textBoxDACVolume = AddTextField("textBoxDACVolume", "DAC volume", 1, TextChangedHandler);
+            Name = "UserControlAudioSettings";
+            ResumeLayout(false);
+            PerformLayout();
+        }
+
+        private TextBox textBoxADCVolume;
+        private TextBox textBoxDACVolume;
+    }
+}
