@@ -225,6 +225,21 @@ namespace SyvaTo.Manager.User.FormProgress
             this.Name = iCMrZ1DD6bNqiKXWHQ.NtJC8lErba60cqXeL6.P8gATGZvrM(8834);
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
+            // The resource names above are hidden and find nothing, so the layout is set here.
+            this.ClientSize = new System.Drawing.Size(435, 283);
+            this.StartPosition = FormStartPosition.CenterParent;
+            this.tableLayoutPanel.Dock = DockStyle.Fill;
+            this.tableLayoutPanel.ColumnCount = 2;
+            this.tableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 33F));
+            this.tableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 67F));
+            this.tableLayoutPanel.RowCount = 6;
+            for (int i = 0; i < 6; i++)
+                this.tableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Percent, i == 4 ? 50F : 10F));
+            foreach (Control c in new Control[] { this.logoPictureBox, this.labelProductName, this.labelVersion, this.labelCopyright, this.labelCompanyName, this.textBoxDescription })
+                c.Dock = DockStyle.Fill;
+            this.textBoxDescription.Multiline = true;
+            this.okButton.Anchor = AnchorStyles.Right;
+            this.okButton.Text = "OK";
             this.tableLayoutPanel.ResumeLayout(false);
             this.tableLayoutPanel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.logoPictureBox)).EndInit();
