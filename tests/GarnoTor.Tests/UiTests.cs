@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using GarnoTor.Device;
+using GarnoTor.Device.Properties;
+using SyvaTo.Manager.User;
+using Xunit;
+
+namespace GarnoTor.Tests
+{
+    // Windows run under Xvfb (build.sh runs the suite with xvfb-run).
+    public class UiTests
+    {
+        static BaseDevice Make(BaseDevice d, EModels model)
+        {
+            d.ModelInfo = new CModelInfo { Model = model, CodeplugVer = 1, SoftVerNumber = "2.0" };
+            d.ProgDateTimeInfo = new CProgDateTimeInfo { ProgrDateTime = new DateTime(2021, 5, 6, 7, 8, 9) };
+            var net = new CNetConfig { NetName = "n", IpAddress = IPAddress.Parse("10.1.2.3"), IpMask = IPAddress.Parse("255.0.0.0"), GateWay = IPAddress.Parse("10.0.0.1") };
+            var rs = new CRS232Setting();
+            if (d is CSwiftTransfer t) t.NrfConfig = new CNrfConfig();
+            if (d is CSwiftAgent a) { a.NrfConfig = new CNrfConfig(); a.NetConfig = net; a.RS232Setting = rs; }
+            if (d is CSwiftAnalogAgent g)
+            {
+                g.NetConfig = net; g.RS232Setting = rs; g.AudioSetting = new CAudioSetting();
+                g.ChannelsConfig = new CChannelsConfig();
+                for (int i = 0; i < 16; i++)
+                    g.ChannelsConfig.Channels[i] = new CChannel { Name = "c" + i };
+            }
+            if (d is CSwiftAnalogAgentV3 g3) g3.PinsSettings = new CPinsSettings();
+            return d;
+        }
+
+        static IEnumerable<Control> All(Control root)
+        {
+            foreach (Control c in root.Controls)
+            {
+                yield return c;
+                foreach (Control cc in All(c))
+                    yield return cc;
+            }
+        }
+
+        static T Find<T>(Control root, string name = null) where T : Control
+        {
+            return All(root).OfType<T>().First(c => name == null || c.Name == name);
+        }
+
+        static ToolStripItem Item(ToolStripItemCollection items, string text)
+        {
+            return items.Cast<ToolStripItem>().First(i => i.Text.Replace("&", "") == text);
+        }
+
+        // Runs show (which opens a modal window) and closes each modal window it opens, returning their type names.
+        static List<string> CloseModals(Action show)
+        {
+            var seen = new List<string>();
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    seen.Add(f.GetType().Name);
+                    f.Close();
+                }
+            };
+            timer.Start();
+            show();
+            timer.Stop();
+            return seen;
+        }
+
+        [Fact]
+        public void MainWindowOpensWithMenusToolbarStatusBarAndConfigFile()
+        {
+            using (var main = new MDIParent1())
+            {
+                var items = main.MainMenuStrip.Items.Cast<ToolStripItem>().ToList();
+                Assert.Equal(new[] { "File", "Device", "View", "Options", "Windows", "Help" },
+                    items.OfType<ToolStripMenuItem>().Select(i => i.Text.Replace("&", "")));
+                Assert.Equal(new object[] { CConfig.EPath.LAN, CConfig.EPath.USB, CConfig.EPath.NRF },
+                    items.OfType<ToolStripComboBox>().Single().Items.Cast<object>());
+                Assert.Contains(main.Controls.OfType<ToolStrip>(), s => !(s is MenuStrip) && !(s is StatusStrip) && s.Items.Count == 7);
+                Assert.Single(main.Controls.OfType<StatusStrip>());
+                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(Application.LocalUserAppDataPath), "SwiftFirmwareLoader.config")));
+            }
+        }
+
+        [Theory]
+        [InlineData(typeof(CSwiftAnalogAgentV5), EModels.SwiftAnalogAgent, "Network Channels Audio RS232 Pins")]
+        [InlineData(typeof(CSwiftAnalogAgentV2), EModels.SwiftAnalogAgent, "Network Channels Audio RS232")]
+        [InlineData(typeof(CSwiftAgentV2), EModels.SwiftAgent, "NRF Network RS232")]
+        [InlineData(typeof(CSwiftRetranslator), EModels.SwiftRetranslator, "NRF")]
+        [InlineData(typeof(CSwift6), EModels.Swift6, "")]
+        public void ChildFormShowsTheInfoPageAndThePagesOfItsModel(Type type, EModels model, string pages)
+        {
+            using (var child = new ChildForm(Make((BaseDevice)Activator.CreateInstance(type), model), null))
+            {
+                TreeNode root = Find<TreeView>(child).Nodes[0];
+                Assert.Equal(model.ToString(), root.Text);
+                Assert.Equal(pages, string.Join(" ", root.Nodes.Cast<TreeNode>().Select(n => n.Text)));
+                Assert.IsType<UserControlViewInfo>(root.Tag);
+            }
+        }
+
+        [Fact]
+        public void ProgrammedDateIsSetOnTheDeviceAndShownOnTheInfoPage()
+        {
+            var device = Make(new CSwiftAnalogAgentV3(), EModels.SwiftAnalogAgent);
+            using (var child = new ChildForm(device, null))
+            {
+                var info = Find<UserControlViewInfo>(child);
+                Assert.Equal(device.ProgDateTimeInfo.ProgrDateTime.ToString(), info.TextBoxProgrDateTime.Text);
+                var when = new DateTime(2024, 1, 2, 3, 4, 5);
+                Assert.True(child.SetProgTime(when));
+                Assert.Equal(when, device.ProgDateTimeInfo.ProgrDateTime);
+                Assert.Equal(when.ToString(), info.TextBoxProgrDateTime.Text);
+            }
+        }
+
+        [Theory]
+        [InlineData("10.1.2.300")]
+        [InlineData("::1")]
+        public void NetworkPageRefusesAnAddressThatIsNoIPv4AndWritesNothing(string bad)
+        {
+            var net = new CNetConfig { IpAddress = IPAddress.Parse("10.1.2.3"), IpMask = IPAddress.Parse("255.0.0.0"), GateWay = IPAddress.Parse("10.0.0.1") };
+            using (var page = new UserControlNetConfig(net))
+            {
+                Find<TextBox>(page, "textBoxNetName").Text = "renamed";
+                Find<TextBox>(page, "textBoxGateWay").Text = bad;
+                Assert.False(page.UpdateData());
+                Assert.Equal("", net.NetName);
+                Find<TextBox>(page, "textBoxGateWay").Text = "10.9.8.7";
+                Assert.True(page.UpdateData());
+                Assert.Equal(IPAddress.Parse("10.9.8.7"), net.GateWay);
+                Assert.Equal("renamed", net.NetName);
+            }
+        }
+
+        [Fact]
+        public void AudioPageRefusesAVolumeThatIsNoNumber()
+        {
+            var audio = new CAudioSetting { ADCVolume = 3 };
+            using (var page = new UserControlAudioSettings(audio))
+            {
+                Find<TextBox>(page, "textBoxADCVolume").Text = "loud";
+                Assert.False(page.UpdateData());
+                Find<TextBox>(page, "textBoxADCVolume").Text = "7";
+                Assert.True(page.UpdateData());
+                Assert.Equal(7, audio.ADCVolume);
+            }
+        }
+
+        [Fact]
+        public void ChildFormBringsForwardThePageThatRefusesAndTellsTheUser()
+        {
+            using (var child = new ChildForm(Make(new CSwiftAgent(), EModels.SwiftAgent), null))
+            {
+                var net = Find<UserControlNetConfig>(child);
+                Find<TextBox>(net, "textBoxIpAddress").Text = "not an address";
+                bool result = true;
+                Assert.NotEmpty(CloseModals(() => result = child.UpdateData()));
+                Assert.False(result);
+                Assert.Same(net, net.Parent.Controls[0]);
+            }
+        }
+
+        [Fact]
+        public void OptionsAreKeptInTheConfig()
+        {
+            CConfig config = CConfig.GetConfig();
+            string ip = config.strNRFIP, pass = config.strLanPass;
+            CConfig.EPath path = config.m_Path;
+            bool select = config.m_fSelectFirmwareEnabled;
+            using (var main = new MDIParent1())
+            {
+                var options = (ToolStripMenuItem)Item(main.MainMenuStrip.Items, "Options");
+                var ipBox = ((ToolStripMenuItem)Item(options.DropDownItems, "NRF IP")).DropDownItems[0];
+                ipBox.Text = "127.0.0.1";
+                Assert.Equal("127.0.0.1", config.strNRFIP);
+                ipBox.Text = "127.0.0.";
+                Assert.Equal("", config.strNRFIP);
+                ((ToolStripMenuItem)Item(options.DropDownItems, "LAN password")).DropDownItems[0].Text = "pw";
+                Assert.Equal("pw", config.strLanPass);
+                Item(options.DropDownItems, "Enable firmware selection").PerformClick();
+                Assert.Equal(!select, config.m_fSelectFirmwareEnabled);
+                main.MainMenuStrip.Items.OfType<ToolStripComboBox>().Single().SelectedItem = path == CConfig.EPath.NRF ? CConfig.EPath.USB : CConfig.EPath.NRF;
+                Assert.NotEqual(path, config.m_Path);
+                Assert.Contains("<strLanPass>pw</strLanPass>", File.ReadAllText(Path.Combine(Path.GetDirectoryName(Application.LocalUserAppDataPath), "SwiftFirmwareLoader.config")));
+            }
+            config.strNRFIP = ip; config.strLanPass = pass; config.m_Path = path; config.m_fSelectFirmwareEnabled = select;
+            CConfig.SetConfig();
+        }
+
+        [Fact]
+        public void ViewHidesBarsWindowsClosesAllAndHelpShowsAbout()
+        {
+            using (var main = new MDIParent1())
+            {
+                main.Show();
+                var child = new ChildForm(Make(new CSwift6(), EModels.Swift6), null);
+                child.MdiParent = main;
+                child.Show();
+                var menu = main.MainMenuStrip.Items;
+                var view = (ToolStripMenuItem)Item(menu, "View");
+                Item(view.DropDownItems, "Toolbar").PerformClick();
+                Item(view.DropDownItems, "Status bar").PerformClick();
+                Assert.False(main.Controls.OfType<ToolStrip>().Single(s => !(s is MenuStrip) && !(s is StatusStrip)).Visible);
+                Assert.False(main.Controls.OfType<StatusStrip>().Single().Visible);
+                Item(((ToolStripMenuItem)Item(menu, "Windows")).DropDownItems, "Close all").PerformClick();
+                Assert.Empty(main.MdiChildren);
+                var help = (ToolStripMenuItem)Item(menu, "Help");
+                Assert.Equal(new[] { "AboutBox" }, CloseModals(() => Item(help.DropDownItems, "About...").PerformClick()));
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void EveryListedEnumValueHasItsOwnText()
+        {
+            Assert.Equal("None", new CItem(CRS232Setting.ERS232ParityType.NoParity).ToString());
+            foreach (Type t in new[] { typeof(ENrfTxPower), typeof(ENrfAirDataRate), typeof(ENrfALnaGain),
+                typeof(CPinsSettings.ECsqDetectPin), typeof(CPinsSettings.ECsqDetectPinV1), typeof(CPinsSettings.EPttPin),
+                typeof(CPinsSettings.ECsqDetectDelay), typeof(CRS232Setting.ERS232BaudRate), typeof(CRS232Setting.ERS232CharacterLength),
+                typeof(CRS232Setting.ERS232ParityType), typeof(CRS232Setting.ERS232NumberOfStopBits),
+                typeof(CRS232Setting.ERS232TimeGuard), typeof(CRS232Setting.ERS232UsartMode) })
+            {
+                var texts = Enum.GetValues(t).Cast<object>().Select(CItem.ToString).ToList();
+                Assert.DoesNotContain(null, texts);
+                Assert.Equal(texts.Count, texts.Distinct().Count());
+            }
+        }
+    }
+}
