@@ -183,7 +183,7 @@ namespace SyvaTo.Manager.User.FormProgress
 		{
 			foreach (System.Net.Sockets.Socket socket in FormSearchDevice.sockets)
 			{
-				socket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+				// Shutdown dropped: on an unconnected UDP socket it throws under Mono, and the sockets stayed open.
 				socket.Close();
 			}
 			FormSearchDevice.sockets.Clear();

@@ -7,6 +7,8 @@ using GarnoTor.Device.Properties;
 
 namespace SyvaTo.Manager.User.FormProgress
 {
+    public delegate void LanEventHandler(LanHandler.enmLanResult result, object param);
+
     #region LanHandler
     /// <summary>
     /// Base for one device exchange over UDP: each instance starts its worker thread in the
@@ -62,7 +64,8 @@ namespace SyvaTo.Manager.User.FormProgress
         {
             m_thread.Abort();
             m_timer.Dispose();
-            m_socket.Shutdown(SocketShutdown.Both);
+            // Shutdown dropped: on an unconnected UDP socket it throws under Mono, and the socket
+            // stayed open.
             m_socket.Close();
         }
         /// <summary>
