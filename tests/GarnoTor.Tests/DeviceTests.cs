@@ -15,7 +15,7 @@ namespace GarnoTor.Tests
         static readonly DateTime Programmed = new DateTime(2020, 3, 15, 10, 30, 45);
 
         // A device of the given class with every field away from its default.
-        static BaseDevice Make(Type type, EModels model, ushort ver, string password = "secret")
+        internal static BaseDevice Make(Type type, EModels model, ushort ver, string password = "secret")
         {
             var d = (BaseDevice)Activator.CreateInstance(type);
             d.ModelInfo = new CModelInfo { Model = model, CodeplugVer = ver, SoftVerNumber = "1.2.3" };
@@ -54,7 +54,7 @@ namespace GarnoTor.Tests
             return d;
         }
 
-        static byte[] Render(BaseDevice d)
+        internal static byte[] Render(BaseDevice d)
         {
             using (var ms = new MemoryStream())
             {
