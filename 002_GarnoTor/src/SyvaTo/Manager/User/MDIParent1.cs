@@ -595,7 +595,8 @@ namespace SyvaTo.Manager.User
                         if (strIP == null)
                         {
                             FormSearchDevice lFormSearchDevice = new FormSearchDevice((byte)lChildForm.theBaseDevice.ModelInfo.Model);
-                            if (lFormSearchDevice.ShowDialog() == DialogResult.OK && lChildForm.SetProgTime(DateTime.Now))
+                            // Stamp dropped here: it ran before lTimeOrg was taken, so a failed write kept it.
+                            if (lFormSearchDevice.ShowDialog() == DialogResult.OK)
                             {
                                 strIP = lFormSearchDevice.DeviceIP;
                             }
