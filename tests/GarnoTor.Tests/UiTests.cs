@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Windows.Forms;
 using GarnoTor.Device;
 using GarnoTor.Device.Properties;
 using SyvaTo.Manager.User;
+using SyvaTo.Manager.User.FormProgress;
 using Xunit;
 
 namespace GarnoTor.Tests
@@ -213,6 +215,41 @@ namespace GarnoTor.Tests
                 Assert.Empty(main.MdiChildren);
                 var help = (ToolStripMenuItem)Item(menu, "Help");
                 Assert.Equal(new[] { "AboutBox" }, CloseModals(() => Item(help.DropDownItems, "About...").PerformClick()));
+                main.Close();
+            }
+        }
+
+        // A LAN write to a searched device that does not go through (its window closed) puts the programmed time back.
+        [Fact]
+        public void LanWriteAfterASearch_PutsTheTimeBackWhenItFails()
+        {
+            using (var main = new MDIParent1())
+            using (var timer = new Timer { Interval = 200 })
+            {
+                main.Show();
+                BaseDevice device = Make(new CSwiftAgent(), EModels.SwiftAgent);
+                var child = new ChildForm(device, null) { MdiParent = main };
+                child.Show();
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        if (f is FormSearchDevice)
+                        {
+                            typeof(FormSearchDevice).GetMethod("RecvUpdate", BindingFlags.Instance | BindingFlags.NonPublic)
+                                .Invoke(f, new object[] { new ModelInfo { strIpAddress = "127.0.0.1", nModelCode = (byte)EModels.SwiftAgent } });
+                            DataGridView grid = Find<DataGridView>(f);
+                            grid.CurrentCell = grid.Rows[0].Cells[1];
+                            f.DialogResult = DialogResult.OK;
+                        }
+                        else
+                            f.Close();
+                    }
+                };
+                timer.Start();
+                Item(((ToolStripMenuItem)Item(main.MainMenuStrip.Items, "Device")).DropDownItems, "Write").PerformClick();
+                timer.Stop();
+                Assert.Equal(new DateTime(2021, 5, 6, 7, 8, 9), device.ProgDateTimeInfo.ProgrDateTime);
                 main.Close();
             }
         }
