@@ -169,6 +169,11 @@ namespace SyvaTo.Manager.User
 
         private void SaveToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
         {
+            // Mono raises no MdiChildActivate when the last child closes, so the item stays enabled.
+            if (ActiveMdiChild == null)
+            {
+                return;
+            }
             SaveFileDialog l_dlg = new SaveFileDialog();
             l_dlg.InitialDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             l_dlg.Filter = Resource1.strConfigurationFiles;
