@@ -85,6 +85,9 @@ namespace GarnoTor.Tests
                 Assert.Contains(main.Controls.OfType<ToolStrip>(), s => !(s is MenuStrip) && !(s is StatusStrip) && s.Items.Count == 7);
                 Assert.Single(main.Controls.OfType<StatusStrip>());
                 Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(Application.LocalUserAppDataPath), "SwiftFirmwareLoader.config")));
+                // With no child window the items that act on one start disabled.
+                var file = (ToolStripMenuItem)Item(main.MainMenuStrip.Items, "File");
+                Assert.False(Item(file.DropDownItems, "Save As...").Enabled || Item(main.MainMenuStrip.Items, "Windows").Enabled);
             }
         }
 
@@ -211,6 +214,8 @@ namespace GarnoTor.Tests
                 Assert.False(main.Controls.OfType<StatusStrip>().Single().Visible);
                 Item(((ToolStripMenuItem)Item(menu, "Windows")).DropDownItems, "Close all").PerformClick();
                 Assert.Empty(main.MdiChildren);
+                // Mono leaves Save As enabled after the last child closes; it must do nothing then.
+                Item(((ToolStripMenuItem)Item(menu, "File")).DropDownItems, "Save As...").PerformClick();
                 var help = (ToolStripMenuItem)Item(menu, "Help");
                 Assert.Equal(new[] { "AboutBox" }, CloseModals(() => Item(help.DropDownItems, "About...").PerformClick()));
                 main.Close();
