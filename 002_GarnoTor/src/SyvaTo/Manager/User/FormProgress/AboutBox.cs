@@ -239,7 +239,6 @@ namespace SyvaTo.Manager.User.FormProgress
                 c.Dock = DockStyle.Fill;
             this.textBoxDescription.Multiline = true;
             this.okButton.Anchor = AnchorStyles.Right;
-            this.okButton.Text = "OK";
             this.tableLayoutPanel.ResumeLayout(false);
             this.tableLayoutPanel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.logoPictureBox)).EndInit();
