@@ -224,6 +224,25 @@ namespace GarnoTor.Tests
             }
         }
 
+        [Fact]
+        public void SaveOntoALongerKnownFileLeavesOnlyTheCodeplug()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, new byte[4096]);
+            using (var main = new MDIParent1())
+            {
+                main.Show();
+                BaseDevice device = Make(new CSwift6(), EModels.Swift6);
+                new ChildForm(device, path) { MdiParent = main }.Show();
+                Item(((ToolStripMenuItem)Item(main.MainMenuStrip.Items, "File")).DropDownItems, "Save").PerformClick();
+                var rendered = new MemoryStream();
+                device.RenderParameters(rendered);
+                Assert.Equal(rendered.ToArray(), File.ReadAllBytes(path));
+                main.Close();
+            }
+            File.Delete(path);
+        }
+
         // A LAN write to a searched device that does not go through (its window closed) puts the programmed time back.
         [Fact]
         public void LanWriteAfterASearch_PutsTheTimeBackWhenItFails()

@@ -191,7 +191,7 @@ namespace SyvaTo.Manager.User
             {
                 return;
             }
-            using (FileStream l_FileStream = new FileStream(l_dlg.FileName, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None))
+            using (FileStream l_FileStream = new FileStream(l_dlg.FileName, FileMode.Create, FileAccess.Write, FileShare.None))
             {
                 ((ChildForm)ActiveMdiChild).theBaseDevice.RenderParameters(l_FileStream);
                 l_FileStream.Close();
@@ -217,7 +217,7 @@ namespace SyvaTo.Manager.User
                 {
                     return;
                 }
-                using (FileStream fs = new FileStream(((ChildForm)ActiveMdiChild).strFileName, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None))
+                using (FileStream fs = new FileStream(((ChildForm)ActiveMdiChild).strFileName, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     ((ChildForm)ActiveMdiChild).theBaseDevice.RenderParameters(fs);
                     fs.Close();
