@@ -164,6 +164,7 @@ namespace GarnoTor.Tests
             using (BlockingCollection<LanHandler.enmLanResult> results = new BlockingCollection<LanHandler.enmLanResult>())
             {
                 LanHandler handler = new LanReadHandler("192.0.2.9", (r, p) => results.Add(r));
+                handler.Start();
                 LanHandler.enmLanResult result;
                 Assert.True(results.TryTake(out result, 5000));
                 Assert.Equal(LanHandler.enmLanResult.TimedOut, result);

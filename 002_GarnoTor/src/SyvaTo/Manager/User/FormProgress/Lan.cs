@@ -11,8 +11,8 @@ namespace SyvaTo.Manager.User.FormProgress
 
     #region LanHandler
     /// <summary>
-    /// Base for one device exchange over UDP: each instance starts its worker thread in the
-    /// constructor and reports every outcome through the callback.
+    /// Base for one device exchange over UDP: Start runs its worker thread, which reports every
+    /// outcome through the callback.
     /// </summary>
     public abstract class LanHandler
     {
@@ -54,9 +54,13 @@ namespace SyvaTo.Manager.User.FormProgress
             // the discovery bind.
             m_endpoint = new IPEndPoint(IPAddress.Parse(strIPAddress), SAVE_BYTES_NEW_BLOCK);
             m_thread = new Thread(ThreadFun);
-            // The thread starts before any derived constructor body runs, so fields a subclass
-            // sets after construction (such as pUpgradeBuf) may not be set yet when ThreadFun
-            // reads them.
+        }
+
+        /// <summary>
+        /// Starts the worker; the caller sets theDevice and pUpgradeBuf first.
+        /// </summary>
+        public void Start()
+        {
             m_thread.Start();
         }
 

@@ -74,6 +74,7 @@ namespace SyvaTo.Manager.User.Lan
             }
             // The write handlers merge this device into the one they read.
             handler.theDevice = m_device;
+            handler.Start();
         }
 
         private void lan_FormClosed(object sender, FormClosedEventArgs e)
