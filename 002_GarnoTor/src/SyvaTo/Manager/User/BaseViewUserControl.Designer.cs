@@ -37,6 +37,12 @@ namespace SyvaTo.Manager.User
 		{
 			return true;
 		}
+		// Flags pending edits for UpdateData; the pages laid out in code hand it to their fields.
+		protected void ChangedHandler(object sender, System.EventArgs e)
+		{
+			this.bModifiedFlag = true;
+			this.bUpdatedFlag = false;
+		}
 		// One caption and text box row of the pages laid out in code.
 		protected System.Windows.Forms.TextBox AddTextField(string name, string caption, int row, System.EventHandler changed)
 		{

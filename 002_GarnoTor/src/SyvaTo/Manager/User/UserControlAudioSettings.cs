@@ -24,12 +24,6 @@ namespace SyvaTo.Manager.User
             bUpdatedFlag = true;
         }
 
-        private void TextChangedHandler(object sender, EventArgs e)
-        {
-            bModifiedFlag = true;
-            bUpdatedFlag = false;
-        }
-
         public override bool UpdateData()
         {
             if (!bUpdatedFlag)
@@ -49,8 +43,8 @@ namespace SyvaTo.Manager.User
         {
             SuspendLayout();
             label1.Text = "Audio";
-            textBoxADCVolume = AddTextField("textBoxADCVolume", "ADC volume", 0, TextChangedHandler);
-            textBoxDACVolume = AddTextField("textBoxDACVolume", "DAC volume", 1, TextChangedHandler);
+            textBoxADCVolume = AddTextField("textBoxADCVolume", "ADC volume", 0, ChangedHandler);
+            textBoxDACVolume = AddTextField("textBoxDACVolume", "DAC volume", 1, ChangedHandler);
             Name = "UserControlAudioSettings";
             ResumeLayout(false);
             PerformLayout();

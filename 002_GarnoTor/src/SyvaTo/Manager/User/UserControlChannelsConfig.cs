@@ -28,12 +28,6 @@ namespace SyvaTo.Manager.User
             bUpdatedFlag = true;
         }
 
-        private void ChangedHandler(object sender, EventArgs e)
-        {
-            bModifiedFlag = true;
-            bUpdatedFlag = false;
-        }
-
         public override bool UpdateData()
         {
             if (!bUpdatedFlag)

@@ -29,12 +29,6 @@ namespace SyvaTo.Manager.User
             bUpdatedFlag = true;
         }
 
-        private void TextChangedHandler(object sender, EventArgs e)
-        {
-            bModifiedFlag = true;
-            bUpdatedFlag = false;
-        }
-
         // An IPv4 address in dotted form or nothing, since the device keeps 4 octets.
         static IPAddress ParseIPv4(string text)
         {
@@ -68,13 +62,13 @@ namespace SyvaTo.Manager.User
         {
             SuspendLayout();
             label1.Text = "Network";
-            textBoxNetName = AddTextField("textBoxNetName", "Network name", 0, TextChangedHandler);
+            textBoxNetName = AddTextField("textBoxNetName", "Network name", 0, ChangedHandler);
             textBoxNetName.MaxLength = 15;
             textBoxHwAddress = AddTextField("textBoxHwAddress", "Hardware address", 1, null);
             textBoxHwAddress.ReadOnly = true;
-            textBoxIpAddress = AddTextField("textBoxIpAddress", "IP address", 2, TextChangedHandler);
-            textBoxIpMask = AddTextField("textBoxIpMask", "Subnet mask", 3, TextChangedHandler);
-            textBoxGateWay = AddTextField("textBoxGateWay", "Gateway", 4, TextChangedHandler);
+            textBoxIpAddress = AddTextField("textBoxIpAddress", "IP address", 2, ChangedHandler);
+            textBoxIpMask = AddTextField("textBoxIpMask", "Subnet mask", 3, ChangedHandler);
+            textBoxGateWay = AddTextField("textBoxGateWay", "Gateway", 4, ChangedHandler);
             Name = "UserControlNetConfig";
             ResumeLayout(false);
             PerformLayout();
