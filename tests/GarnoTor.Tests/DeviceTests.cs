@@ -12,7 +12,7 @@ namespace GarnoTor.Tests
 {
     public class DeviceTests
     {
-        static readonly DateTime Programmed = new DateTime(2020, 3, 15, 10, 30, 45);
+        internal static readonly DateTime Programmed = new DateTime(2020, 3, 15, 10, 30, 45);
 
         // A device of the given class with every field away from its default.
         internal static BaseDevice Make(Type type, EModels model, ushort ver, string password = "secret")

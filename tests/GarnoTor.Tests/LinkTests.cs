@@ -20,7 +20,7 @@ namespace GarnoTor.Tests
         const uint Address = 0x0C012345;
         static readonly Board board = new Board
         {
-            HardwareVersion = "\x00A0F342", FirmwareVersion = "fw 1.0", RadioId = 0x012345, Codeplug = Render(Device(21))
+            HardwareVersion = "\x00A0F342", FirmwareVersion = "fw 1.0", RadioId = 0x012345, Codeplug = DeviceTests.Render(Device(21))
         };
 
         static LinkTests()
@@ -36,15 +36,6 @@ namespace GarnoTor.Tests
                 ProgDateTimeInfo = new CProgDateTimeInfo { ProgrDateTime = new DateTime(2020, 1, 2, 3, 4, 5) },
                 NrfConfig = new CNrfConfig { Channel = channel }
             };
-        }
-
-        static byte[] Render(BaseDevice device)
-        {
-            using (var ms = new MemoryStream())
-            {
-                device.RenderParameters(ms);
-                return ms.ToArray();
-            }
         }
 
         static byte Channel(BaseDevice device)

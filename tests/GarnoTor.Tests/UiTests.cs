@@ -16,25 +16,6 @@ namespace GarnoTor.Tests
     // Windows run under Xvfb (build.sh runs the suite with xvfb-run).
     public class UiTests
     {
-        static BaseDevice Make(BaseDevice d, EModels model)
-        {
-            d.ModelInfo = new CModelInfo { Model = model, CodeplugVer = 1, SoftVerNumber = "2.0" };
-            d.ProgDateTimeInfo = new CProgDateTimeInfo { ProgrDateTime = new DateTime(2021, 5, 6, 7, 8, 9) };
-            var net = new CNetConfig { NetName = "n", IpAddress = IPAddress.Parse("10.1.2.3"), IpMask = IPAddress.Parse("255.0.0.0"), GateWay = IPAddress.Parse("10.0.0.1") };
-            var rs = new CRS232Setting();
-            if (d is CSwiftTransfer t) t.NrfConfig = new CNrfConfig();
-            if (d is CSwiftAgent a) { a.NrfConfig = new CNrfConfig(); a.NetConfig = net; a.RS232Setting = rs; }
-            if (d is CSwiftAnalogAgent g)
-            {
-                g.NetConfig = net; g.RS232Setting = rs; g.AudioSetting = new CAudioSetting();
-                g.ChannelsConfig = new CChannelsConfig();
-                for (int i = 0; i < 16; i++)
-                    g.ChannelsConfig.Channels[i] = new CChannel { Name = "c" + i };
-            }
-            if (d is CSwiftAnalogAgentV3 g3) g3.PinsSettings = new CPinsSettings();
-            return d;
-        }
-
         static IEnumerable<Control> All(Control root)
         {
             foreach (Control c in root.Controls)
@@ -101,7 +82,7 @@ namespace GarnoTor.Tests
         [InlineData(typeof(CSwift6), EModels.Swift6, "")]
         public void ChildFormShowsTheInfoPageAndThePagesOfItsModel(Type type, EModels model, string pages)
         {
-            using (var child = new ChildForm(Make((BaseDevice)Activator.CreateInstance(type), model), null))
+            using (var child = new ChildForm(DeviceTests.Make(type, model, 1), null))
             {
                 TreeNode root = Find<TreeView>(child).Nodes[0];
                 Assert.Equal(model.ToString(), root.Text);
@@ -113,7 +94,7 @@ namespace GarnoTor.Tests
         [Fact]
         public void ProgrammedDateIsSetOnTheDeviceAndShownOnTheInfoPage()
         {
-            var device = Make(new CSwiftAnalogAgentV3(), EModels.SwiftAnalogAgent);
+            var device = DeviceTests.Make(typeof(CSwiftAnalogAgentV3), EModels.SwiftAnalogAgent, 1);
             using (var child = new ChildForm(device, null))
             {
                 var info = Find<UserControlViewInfo>(child);
@@ -161,7 +142,7 @@ namespace GarnoTor.Tests
         [Fact]
         public void ChildFormBringsForwardThePageThatRefusesAndTellsTheUser()
         {
-            using (var child = new ChildForm(Make(new CSwiftAgent(), EModels.SwiftAgent), null))
+            using (var child = new ChildForm(DeviceTests.Make(typeof(CSwiftAgent), EModels.SwiftAgent, 1), null))
             {
                 var net = Find<UserControlNetConfig>(child);
                 Find<TextBox>(net, "textBoxIpAddress").Text = "not an address";
@@ -205,7 +186,7 @@ namespace GarnoTor.Tests
             using (var main = new MDIParent1())
             {
                 main.Show();
-                var child = new ChildForm(Make(new CSwift6(), EModels.Swift6), null);
+                var child = new ChildForm(DeviceTests.Make(typeof(CSwift6), EModels.Swift6, 1), null);
                 child.MdiParent = main;
                 child.Show();
                 var menu = main.MainMenuStrip.Items;
@@ -232,12 +213,10 @@ namespace GarnoTor.Tests
             using (var main = new MDIParent1())
             {
                 main.Show();
-                BaseDevice device = Make(new CSwift6(), EModels.Swift6);
+                BaseDevice device = DeviceTests.Make(typeof(CSwift6), EModels.Swift6, 1);
                 new ChildForm(device, path) { MdiParent = main }.Show();
                 Item(((ToolStripMenuItem)Item(main.MainMenuStrip.Items, "File")).DropDownItems, "Save").PerformClick();
-                var rendered = new MemoryStream();
-                device.RenderParameters(rendered);
-                Assert.Equal(rendered.ToArray(), File.ReadAllBytes(path));
+                Assert.Equal(DeviceTests.Render(device), File.ReadAllBytes(path));
                 main.Close();
             }
             File.Delete(path);
@@ -251,7 +230,7 @@ namespace GarnoTor.Tests
             using (var timer = new Timer { Interval = 200 })
             {
                 main.Show();
-                BaseDevice device = Make(new CSwiftAgent(), EModels.SwiftAgent);
+                BaseDevice device = DeviceTests.Make(typeof(CSwiftAgent), EModels.SwiftAgent, 1);
                 var child = new ChildForm(device, null) { MdiParent = main };
                 child.Show();
                 timer.Tick += (s, e) =>
@@ -273,7 +252,7 @@ namespace GarnoTor.Tests
                 timer.Start();
                 Item(((ToolStripMenuItem)Item(main.MainMenuStrip.Items, "Device")).DropDownItems, "Write").PerformClick();
                 timer.Stop();
-                Assert.Equal(new DateTime(2021, 5, 6, 7, 8, 9), device.ProgDateTimeInfo.ProgrDateTime);
+                Assert.Equal(DeviceTests.Programmed, device.ProgDateTimeInfo.ProgrDateTime);
                 main.Close();
             }
         }
