@@ -78,8 +78,7 @@ namespace GarnoTor.Tests
             { typeof(CSwiftTrackerTransfer), EModels.TrackerTransfer, 1, new[] { 20, 12, 32 } },
             { typeof(CSwiftRetranslator), EModels.SwiftRetranslator, 1, new[] { 20, 12, 32 } },
             { typeof(CSwift6), EModels.Swift6, 1, new[] { 20, 12 } },
-            // The beacon's IsCorrect leaves its NRF block unchecked, so only the header blocks count.
-            { typeof(CSwiftIndoorBeacon), EModels.SwiftIndoorBeacon, 1, new[] { 20, 12 } },
+            { typeof(CSwiftIndoorBeacon), EModels.SwiftIndoorBeacon, 1, new[] { 20, 12, 12 } },
         };
 
         [Theory]

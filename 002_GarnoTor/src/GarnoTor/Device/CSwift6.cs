@@ -32,8 +32,7 @@ namespace GarnoTor.Device
     }
 
     /// <summary>
-    /// 44 bytes: the Swift6 header plus a CNrfConfigV2 block. IsCorrect is inherited, so NrfConfig
-    /// is never checked there.
+    /// 44 bytes: the Swift6 header plus a CNrfConfigV2 block, which IsCorrect checks too.
     /// </summary>
     public class CSwiftIndoorBeacon : CSwift6
     {
@@ -44,6 +43,11 @@ namespace GarnoTor.Device
         {
             get { return m_pcNrfConfig; }
             set { m_pcNrfConfig = value; }
+        }
+
+        public override bool IsCorrect
+        {
+            get { return base.IsCorrect && NrfConfig.IsCorrect; }
         }
 
 
