@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using GarnoTor.Device;
 using GarnoTor.Device.Properties;
@@ -20,7 +22,7 @@ namespace GarnoTor.Tests
         const uint Address = 0x0C012345;
         static readonly Board board = new Board
         {
-            HardwareVersion = "\x00A0F342", FirmwareVersion = "fw 1.0", RadioId = 0x012345, Codeplug = DeviceTests.Render(Device(21))
+            HardwareVersion = "hw 1.0", FirmwareVersion = "\x00A0F342", RadioId = 0x012345, Codeplug = DeviceTests.Render(Device(21))
         };
 
         static LinkTests()
@@ -89,9 +91,9 @@ namespace GarnoTor.Tests
                 link.DU5leHTrG(XCMP_RSTAT_CONDITION.RadioID);
                 Assert.Equal(0x012345u, Next(got));
                 link.H4QCgZnJk(XCMP_VERINFO_TYPE.OptionBoardFirmwareVersion);
-                Assert.Equal("fw 1.0", Next(got));
-                link.H4QCgZnJk(XCMP_VERINFO_TYPE.OptionBoardHardwareVersion);
                 Assert.Equal("\x00A0F342", Next(got));
+                link.H4QCgZnJk(XCMP_VERINFO_TYPE.OptionBoardHardwareVersion);
+                Assert.Equal("hw 1.0", Next(got));
                 link.ikFduGmi3(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address);
                 Assert.Equal(board.Codeplug, (byte[])Next(got));
             }
@@ -140,7 +142,7 @@ namespace GarnoTor.Tests
         }
 
         [Fact]
-        public void Job8_FirmwareByUsb_ImagePickedByVersionReachesTheBoard()
+        public void Job8_FirmwareByUsb_ImagePickedByFirmwareVersionReachesTheBoard()
         {
             string file = Path.GetTempFileName();
             board.FirmwareOut = file;
@@ -155,6 +157,37 @@ namespace GarnoTor.Tests
             {
                 board.FirmwareOut = null;
                 File.Delete(file);
+            }
+        }
+
+        // A radio of the test's own: a frame sent in two pieces still arrives whole, and when the
+        // radio closes the connection the link connects again.
+        [Fact]
+        public void Link_GathersASplitFrame_AndConnectsAgainWhenTheRadioCloses()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var got = new BlockingCollection<object>();
+            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            socket.Connect(listener.LocalEndpoint);
+            var link = new Transport.TcpConnection(socket);
+            link.UM063Vu9m += (s, r, v) => got.Add(v);
+            try
+            {
+                using (var radio = listener.AcceptSocket())
+                {
+                    byte[] frame = Frame(XNL_MESSAGE.XNL_DATA_MSG, 3, 6, 0x0102, 0x80, 0x0E, 0, 14, 0x01, 0x02, 0x03);
+                    radio.Send(frame, 0, 5, SocketFlags.None);
+                    Thread.Sleep(200);
+                    radio.Send(frame, 5, frame.Length - 5, SocketFlags.None);
+                    Assert.Equal(0x010203u, Next(got));
+                }
+                Assert.True(listener.Server.Poll(5000000, SelectMode.SelectRead), "no new connection");
+            }
+            finally
+            {
+                link.Dispose();
+                listener.Stop();
             }
         }
 

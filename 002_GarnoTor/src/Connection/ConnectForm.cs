@@ -41,24 +41,24 @@ using SyvaTo.Manager.User.FormProgress;
         }
 
         /// <summary>
-        /// The first OK reply, while hardwareVersion is still null, fills hardwareVersion and sends
-        /// the next request. The second OK reply fills firmwareVersion. Any non-OK result cancels
-        /// the dialog.
+        /// The first OK reply, to the firmware version request, fills firmwareVersion while it is
+        /// still null and sends the hardware version request. The second OK reply fills
+        /// hardwareVersion. Any non-OK result cancels the dialog.
         /// </summary>
         private void OnVersionReply(object sender, XCMPReplyResult result, object value)
         {
             this.timer1.Stop();
             if (result == XCMPReplyResult.Success)
             {
-                if (this.hardwareVersion == null)
+                if (this.firmwareVersion == null)
                 {
-                    this.hardwareVersion =  value as string;
+                    this.firmwareVersion =  value as string;
                     this.timer1.Start();
                     this.Session.H4QCgZnJk( XCMP_VERINFO_TYPE.OptionBoardHardwareVersion);
                 }
                 else
                 {
-                    this.firmwareVersion = value as string;
+                    this.hardwareVersion = value as string;
                     this.Session.DnchIp4uB -= this.versionReplyHandler;
                     
                     ConnectOK();
@@ -95,7 +95,13 @@ using SyvaTo.Manager.User.FormProgress;
         private void OnStatusReply(object sender, XCMPReplyResult result, object value)
         {
             this.Session.UM063Vu9m -= this.statusReplyHandler;
-            // value must be a boxed uint; any other type throws InvalidCastException.
+            // A refused request carries no radio ID: the dialog is cancelled on its own thread, as
+            // for a refused version request.
+            if (result != XCMPReplyResult.Success)
+            {
+                this.BeginInvoke(new MethodInvoker(() => this.DialogResult = DialogResult.Cancel));
+                return;
+            }
             this.optionBoardFirmware = (uint)value;
             this.Session.H4QCgZnJk( XCMP_VERINFO_TYPE.OptionBoardFirmwareVersion);
         }

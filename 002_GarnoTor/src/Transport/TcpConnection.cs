@@ -78,16 +78,37 @@ namespace Transport
         public void ReceiveLoop()
         {
             CXNLMsg msg = new CXNLMsg();
-            msg.epXNL = mySocket.RemoteEndPoint;
-            // One 1024-byte buffer is reused for every receive. Frames shorter than 12 bytes are
-            // skipped.
+            // The endpoint connected to, not read from the socket: Dispose may have closed it
+            // before this thread runs.
+            msg.epXNL = netEP;
+            // One 1024-byte buffer is reused for every frame. A frame is gathered in two steps, its
+            // 2-byte length and then the rest, however the bytes arrive: a frame split across
+            // receives comes whole, and frames received together are taken one at a time. Frames
+            // shorter than 12 bytes are skipped.
             msg.buf = new byte[1024];
+            int count = 0;
             while (alive)
             {
                 try
                 {
-                    int retVal = mySocket.Receive(msg.buf);
-                    if (retVal < 12)
+                    int length = count < 2 ? 2 : ((msg.buf[0] << 8) | msg.buf[1]) + 2;
+                    int retVal = mySocket.Receive(msg.buf, count, Math.Min(length, msg.buf.Length) - count, SocketFlags.None);
+                    if (retVal == 0)
+                    {
+                        // The radio closed the connection. Closing the socket ends the sender's
+                        // loop too, so it sees the lost connection.
+                        mySocket.Close();
+                        resetEvent.Set();
+                        break;
+                    }
+                    count += retVal;
+                    if (count < 2 || count < ((msg.buf[0] << 8) | msg.buf[1]) + 2)
+                    {
+                        continue;
+                    }
+                    length = count;
+                    count = 0;
+                    if (length < 12)
                     {
                         continue;
                     }
@@ -99,12 +120,13 @@ namespace Transport
                     if (e.GetType() == typeof(SocketException))
                     {
                         // Wakes the sender so it sees the lost connection. This ends the receive
-                        // thread; other exceptions keep it looping.
+                        // thread; other exceptions are logged and keep it looping.
                         resetEvent.Set();
                         break;
                     }
                     else
                     {
+                        Trace.WriteLine(e.ToString());
                         continue;
                     }
                 }
@@ -136,7 +158,16 @@ namespace Transport
                     {
                         CXNLMsg msg = msgOut[0];
                         msgOut.RemoveAt(0);
-                        mySocket.Send(msg.buf);
+                        try
+                        {
+                            mySocket.Send(msg.buf);
+                        }
+                        catch (Exception)
+                        {
+                            // A connection reset or closed under the send ends this connection;
+                            // it is closed and made again below.
+                            break;
+                        }
                         if (msg.needACK && status.Authorized)
                         {
                             // Messages needing an ack get a 500 ms repeating timer, but only while
@@ -159,11 +190,14 @@ namespace Transport
                     }
                 }
                 mySocket.Close();
-                if (this.alive && ConnectionClosed != null)
+                if (this.alive)
                 {
-                    ConnectionClosed(this, null);
+                    if (ConnectionClosed != null)
+                    {
+                        ConnectionClosed(this, null);
+                    }
                     // A closed Socket cannot reconnect, so a new one is created for the next
-                    // connect attempt.
+                    // connect attempt, whether or not a handler is subscribed.
                     mySocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
             }
