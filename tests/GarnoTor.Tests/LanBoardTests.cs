@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using GarnoTor.Device;
 using GarnoTor.Device.Properties;
+using SyvaTo.Manager.User;
 using SyvaTo.Manager.User.FormProgress;
 using SyvaTo.Manager.User.Lan;
 using Xunit;
@@ -66,7 +67,7 @@ namespace GarnoTor.Tests
                 args += " --password " + password;
             board = new Process { StartInfo = new ProcessStartInfo("ip", args) { UseShellExecute = false, RedirectStandardOutput = true } };
             ManualResetEvent listening = new ManualResetEvent(false);
-            board.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("UDP")) listening.Set(); };
+            board.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("TCP")) listening.Set(); };
             board.Start();
             board.BeginOutputReadLine();
             Assert.True(listening.WaitOne(10000), "the board stand-in did not start");
@@ -158,8 +159,21 @@ namespace GarnoTor.Tests
             Assert.Equal(image, File.ReadAllBytes(At("out.fw")));
         }
 
+        /// <summary>
+        /// No answer is a time-out; a port that another program holds is an error, not the end of the process.
+        /// </summary>
         [Fact]
-        public void Handler_ReportsTimedOut_WhenNoBoardAnswers()
+        public void Handler_ReportsTimedOut_WhenNoBoardAnswers_AndAnError_WhenItsPortIsHeld()
+        {
+            Assert.Equal(LanHandler.enmLanResult.TimedOut, FirstResult());
+            using (var held = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp) { ExclusiveAddressUse = true })
+            {
+                held.Bind(new IPEndPoint(IPAddress.Any, 3836));
+                Assert.Equal(LanHandler.enmLanResult.ReadError, FirstResult());
+            }
+        }
+
+        static LanHandler.enmLanResult FirstResult()
         {
             using (BlockingCollection<LanHandler.enmLanResult> results = new BlockingCollection<LanHandler.enmLanResult>())
             {
@@ -167,8 +181,44 @@ namespace GarnoTor.Tests
                 handler.Start();
                 LanHandler.enmLanResult result;
                 Assert.True(results.TryTake(out result, 5000));
-                Assert.Equal(LanHandler.enmLanResult.TimedOut, result);
                 handler.Dispose();
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Device > Read by USB probes the gateway on TCP 8002: refusing (no board), it is no device
+        /// to read; with the board there, its codeplug opens in a child window.
+        /// </summary>
+        [Fact]
+        public void UsbReadFromTheMenu_OnlyAGatewayThatAcceptsIsRead()
+        {
+            CConfig config = CConfig.GetConfig();
+            CConfig.EPath path = config.m_Path;
+            config.m_Path = CConfig.EPath.USB;
+            try
+            {
+                using (var main = new MDIParent1())
+                {
+                    main.Show();
+                    ToolStripItem read = UiTests.Item(((ToolStripMenuItem)UiTests.Item(main.MainMenuStrip.Items, "Device")).DropDownItems, "Read");
+                    Assert.DoesNotContain("FormUSB", UiTests.CloseModals(read.PerformClick));
+
+                    BaseDevice held = DeviceTests.Make(typeof(CSwiftUsbAgentTransfer), EModels.UsbAgentTransfer, 1);
+                    StartBoard(held);
+                    using (System.Windows.Forms.Timer guard = new System.Windows.Forms.Timer { Interval = 15000 })
+                    {
+                        guard.Tick += (s, e) => Application.OpenForms[Application.OpenForms.Count - 1].Close();
+                        guard.Start();
+                        read.PerformClick();
+                    }
+                    Assert.Equal(DeviceTests.Render(held), DeviceTests.Render(((ChildForm)main.MdiChildren.Single()).theBaseDevice));
+                    main.Close();
+                }
+            }
+            finally
+            {
+                config.m_Path = path;
             }
         }
 

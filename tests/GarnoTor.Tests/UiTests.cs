@@ -31,13 +31,13 @@ namespace GarnoTor.Tests
             return All(root).OfType<T>().First(c => name == null || c.Name == name);
         }
 
-        static ToolStripItem Item(ToolStripItemCollection items, string text)
+        internal static ToolStripItem Item(ToolStripItemCollection items, string text)
         {
             return items.Cast<ToolStripItem>().First(i => i.Text.Replace("&", "") == text);
         }
 
         // Runs show (which opens a modal window) and closes each modal window it opens, returning their type names.
-        static List<string> CloseModals(Action show)
+        internal static List<string> CloseModals(Action show)
         {
             var seen = new List<string>();
             var timer = new Timer { Interval = 200 };

@@ -31,9 +31,25 @@ namespace SyvaTo.Manager.User
             public List<String> listIP;
             public void DoBroadcastRequest(IAsyncResult ar)
             {
-                // This runs on a thread-pool thread when the connect completes. It records the
-                // gateway address passed as the state object, not a value read from the socket.
-                listIP.Add(((IPAddress)ar.AsyncState).ToString());
+                // This runs on a thread-pool thread when the connect completes or fails. Only a
+                // connect that EndConnect accepts records the gateway address passed in the state
+                // object, not a value read from the socket; the probe socket is then closed.
+                Tuple<Socket, IPAddress> state = (Tuple<Socket, IPAddress>)ar.AsyncState;
+                try
+                {
+                    state.Item1.EndConnect(ar);
+                    lock (listIP)
+                    {
+                        listIP.Add(state.Item2.ToString());
+                    }
+                }
+                catch (SocketException)
+                {
+                }
+                finally
+                {
+                    state.Item1.Close();
+                }
             }
         }
 
@@ -334,11 +350,12 @@ namespace SyvaTo.Manager.User
                                     // TCP connect on port 8002. The gateway address is passed as
                                     // the async state, so the callback can record which gateway
                                     // answered.
-                                    l_sckt.BeginConnect(lAddress.Address , 8002, pfnWorkerCallBack , lAddress.Address);
+                                    l_sckt.BeginConnect(lAddress.Address , 8002, pfnWorkerCallBack , Tuple.Create(l_sckt, lAddress.Address));
                                     listSockets.Add(l_sckt);
                                 }
                                 catch
                                 {
+                                    l_sckt.Close();
                                 }
                             }
                         }
@@ -349,20 +366,26 @@ namespace SyvaTo.Manager.User
             // slower device is missed on this attempt.
             Thread.Sleep(200);
             strFultIP = null;
+            // A copy taken under the lock, so a late answer cannot change the list while it is read.
+            List<String> listIP;
+            lock (mArg.listIP)
+            {
+                listIP = new List<String>(mArg.listIP);
+            }
             
             // With zero answers the user is told and null is returned. With one answer that
             // address is used without asking. With two or more the user chooses from a list.
-            switch (mArg.listIP.Count)
+            switch (listIP.Count)
             {
                 case 0:
                     MessageBox.Show(Resource1.strNoCompatibleDevices);
                     break;
                 case 1:
-                    strFultIP = mArg.listIP[0];
+                    strFultIP = listIP[0];
                     break;
                 default:
                     FormDevices lFormDevices = new FormDevices();
-                    foreach (string lstrIP in mArg.listIP)
+                    foreach (string lstrIP in listIP)
                     {
                         lFormDevices.dataGridView1.Rows.Add(new object[] { lstrIP });
                     }

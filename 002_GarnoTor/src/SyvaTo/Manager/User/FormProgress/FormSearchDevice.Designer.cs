@@ -157,9 +157,10 @@ namespace SyvaTo.Manager.User.FormProgress
 			System.Collections.Generic.List<System.Net.IPAddress> addressList = FormSearchDevice.GetNetworkInterfaces();
 			foreach (System.Net.IPAddress addr in addressList)
 			{
+				System.Net.Sockets.Socket socket = null;
 				try
 				{
-					System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
+					socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
 					socket.DontFragment = true;
 					socket.EnableBroadcast = true;
 					socket.Bind(new System.Net.IPEndPoint(addr, 3836));
@@ -168,6 +169,11 @@ namespace SyvaTo.Manager.User.FormProgress
 				}
 				catch (System.Exception)
 				{
+					// A socket that could not be bound is not kept, so it is closed here.
+					if (socket != null)
+					{
+						socket.Close();
+					}
 				}
 			}
 		}
@@ -221,7 +227,11 @@ namespace SyvaTo.Manager.User.FormProgress
 			reader.RemoteEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
 			reader.UserToken = recvSocket;
 			reader.Completed += new System.EventHandler<System.Net.Sockets.SocketAsyncEventArgs>(this.RecvCompleted);
-			recvSocket.ReceiveFromAsync(reader);
+			// A reply already queued completes at once and raises no Completed, so it is handled here.
+			if (!recvSocket.ReceiveFromAsync(reader))
+			{
+				this.RecvCompleted(recvSocket, reader);
+			}
 		}
 		public void RecvCompleted(object sender, System.Net.Sockets.SocketAsyncEventArgs e)
 		{

@@ -53,7 +53,19 @@ namespace SyvaTo.Manager.User.FormProgress
             // The device endpoint uses SAVE_BYTES_NEW_BLOCK as its port, the same value used for
             // the discovery bind.
             m_endpoint = new IPEndPoint(IPAddress.Parse(strIPAddress), SAVE_BYTES_NEW_BLOCK);
-            m_thread = new Thread(ThreadFun);
+            m_thread = new Thread(() =>
+            {
+                // A socket error, such as a port held by another program or an unreachable
+                // device, ends the exchange with an error result instead of ending the process.
+                try
+                {
+                    ThreadFun();
+                }
+                catch (SocketException)
+                {
+                    Close(enmLanResult.ReadError);
+                }
+            });
         }
 
         /// <summary>
