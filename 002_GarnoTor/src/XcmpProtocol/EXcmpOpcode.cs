@@ -50,10 +50,7 @@ namespace XcmpProtocol
         SPKRSTAT = 46087u,
         MICCTRLREQ = 1038u,
         MICCTRLREP = 33806u,
-        /// <summary>
-        /// This has the same number as VOLSTAT, so a value of 46086 cannot tell the two apart.
-        /// </summary>
-        MICCTRLSTAT = 46086u,
+        MICCTRLSTAT = 46094u,
         AUDRTCTRLREQ = 1044u,
         AUDRTCTRLREP = 33812u,
         AUDRTCTRLBRDSCT = 46100u,
