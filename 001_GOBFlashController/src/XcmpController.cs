@@ -949,10 +949,15 @@ namespace GOBFlash.Controller
             }
 
             var reply = (XcmpDevMgmtReply)message;
-            // On failure, nothing is reported and the link stays open.
+            // The watchdog is stopped above, so a refusal is reported here and the link closed.
             if (reply.Result == ResultCodes.Success)
             {
                 ResetDevice();
+                Disconnect();
+            }
+            else
+            {
+                UpdateStatus(Status.SessionFail);
                 Disconnect();
             }
         }
