@@ -205,17 +205,36 @@ namespace GarnoTor.Tests
             }
         }
 
+        // Save and Save As (its file typed in the dialog, the overwrite confirmed) onto a longer file.
         [Fact]
         public void SaveOntoALongerKnownFileLeavesOnlyTheCodeplug()
         {
             string path = Path.GetTempFileName();
             File.WriteAllBytes(path, new byte[4096]);
             using (var main = new MDIParent1())
+            using (var timer = new Timer { Interval = 200 })
             {
                 main.Show();
                 BaseDevice device = DeviceTests.Make(typeof(CSwift6), EModels.Swift6, 1);
                 new ChildForm(device, path) { MdiParent = main }.Show();
-                Item(((ToolStripMenuItem)Item(main.MainMenuStrip.Items, "File")).DropDownItems, "Save").PerformClick();
+                var file = ((ToolStripMenuItem)Item(main.MainMenuStrip.Items, "File")).DropDownItems;
+                Item(file, "Save").PerformClick();
+                Assert.Equal(DeviceTests.Render(device), File.ReadAllBytes(path));
+
+                File.WriteAllBytes(path, new byte[4096]);
+                timer.Tick += (s, e) =>
+                {
+                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(m => m.Modal);
+                    if (f == null)
+                        return;
+                    if (f.Text == "Save As")
+                        Find<ComboBox>(f).Text = path;
+                    // Clicked after the tick, which the overwrite question would otherwise hold up.
+                    f.BeginInvoke(new Action(All(f).OfType<Button>().First(b => b.Text == "Save" || b.Text == "OK").PerformClick));
+                };
+                timer.Start();
+                Item(file, "Save As...").PerformClick();
+                timer.Stop();
                 Assert.Equal(DeviceTests.Render(device), File.ReadAllBytes(path));
                 main.Close();
             }
