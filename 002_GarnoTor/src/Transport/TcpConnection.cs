@@ -91,7 +91,7 @@ namespace Transport
             {
                 try
                 {
-                    int length = count < 2 ? 2 : ((msg.buf[0] << 8) | msg.buf[1]) + 2;
+                    int length = count < 2 ? 2 : msg.MsgLength + 2;
                     int retVal = mySocket.Receive(msg.buf, count, Math.Min(length, msg.buf.Length) - count, SocketFlags.None);
                     if (retVal == 0)
                     {
@@ -102,7 +102,7 @@ namespace Transport
                         break;
                     }
                     count += retVal;
-                    if (count < 2 || count < ((msg.buf[0] << 8) | msg.buf[1]) + 2)
+                    if (count < 2 || count < msg.MsgLength + 2)
                     {
                         continue;
                     }
