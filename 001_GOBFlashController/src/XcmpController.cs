@@ -29,7 +29,7 @@ namespace GOBFlash.Controller
         /// Flow control between the flashing thread and the reply handlers. Each Set releases one
         /// WaitOne in SendHexData. A Set with no waiter stays signalled until the next WaitOne.
         /// </summary>
-        private System.Threading.AutoResetEvent _resetEvent = new System.Threading.AutoResetEvent(false);
+        private System.Threading.AutoResetEvent _hexChunkEvent = new System.Threading.AutoResetEvent(false);
         private System.Threading.Timer _transactionTimer;
         /// <summary>
         /// Volatile so the polling loops in Flash and ResumeDetectRadio see the write made by
@@ -253,18 +253,17 @@ namespace GOBFlash.Controller
         }
 
         /// <summary>
-        /// One-shot watchdog. The due time is in milliseconds, so 5000 is five seconds, and a
-        /// period of -1 means it never repeats. On expiry it disposes itself, disconnects and
-        /// reports the given status.
+        /// One-shot watchdog: it fires once, the given milliseconds after it starts. On expiry it
+        /// disposes itself, disconnects and reports the given status.
         /// </summary>
-        private void StartTimerExpirer(int sec, Status status)
+        private void StartTimerExpirer(int milliseconds, Status status)
         { 
             _transactionTimer = new System.Threading.Timer(param =>
             {
                 _transactionTimer.Dispose();
                 Disconnect();
                 UpdateStatus(status);
-            }, null, sec, -1);
+            }, null, milliseconds, -1);
         }
 
         private void Connect()
@@ -449,14 +448,14 @@ namespace GOBFlash.Controller
             }
 
             // Session watchdog. If it expires during flashing, it marks FlashFail and releases
-            // _resetEvent, so the flashing thread blocked in SendHexData wakes and stops.
+            // _hexChunkEvent, so the flashing thread blocked in SendHexData wakes and stops.
             _transactionTimer = new System.Threading.Timer(param =>
             {
                 _transactionTimer.Dispose();
                 if (_nextAction == Status.FlashingRadio)
                 {
                     _nextAction = Status.FlashFail;
-                    _resetEvent.Set();
+                    _hexChunkEvent.Set();
                 }
 
                 Disconnect();
@@ -651,7 +650,7 @@ namespace GOBFlash.Controller
                        data, null);
             // Each chunk waits for READY_TO_RECEIVE_HEX, a write-fail broadcast or the session
             // watchdog before the next chunk is sent.
-            _resetEvent.WaitOne();
+            _hexChunkEvent.WaitOne();
         }
 
         private void ProcessXcmpDataBroadcast(XcmpMessage message)
@@ -692,7 +691,7 @@ namespace GOBFlash.Controller
                     case GobFlashMessageType.SEND_FLASH_WRITE_FAIL:
                         {
                             _nextAction = Status.FlashFail;
-                            _resetEvent.Set();
+                            _hexChunkEvent.Set();
                             UpdateStatus(Status.FlashFail);
                             _xcmp.SendXcmpDataRequest(DataTransferFunction.QUIET_STOP_SESSION,
                                       DataProtocol.RESET_MSG_COUNTER_REQ,
@@ -704,7 +703,7 @@ namespace GOBFlash.Controller
                     case GobFlashMessageType.READY_TO_RECEIVE_HEX:
                         {
                             UpdateStatus(Status.SendingHEXFile);
-                            _resetEvent.Set();
+                            _hexChunkEvent.Set();
                             break;
                         }
 
@@ -873,7 +872,7 @@ namespace GOBFlash.Controller
                 {
                     // Both the switch before a flash and a standalone switch send the opposite of
                     // _activeBeginAddress.
-                    ResquestSetBeginAddress(msg);
+                    RequestSetBeginAddress(msg);
                 }
                 else if (_nextAction == Status.BeginFactoryTest)
                 {
@@ -901,7 +900,7 @@ namespace GOBFlash.Controller
         }
 
         /// <summary>
-        /// Flashing runs on its own thread because SendHexData blocks on _resetEvent. The reply
+        /// Flashing runs on its own thread because SendHexData blocks on _hexChunkEvent. The reply
         /// handlers must stay free to deliver the broadcasts that release it. Exceptions on this
         /// thread are discarded.
         /// </summary>
@@ -918,7 +917,7 @@ namespace GOBFlash.Controller
             fileThread.Start();
         }
 
-        private void ResquestSetBeginAddress(XcmpDataReply msg)
+        private void RequestSetBeginAddress(XcmpDataReply msg)
         {
             _xcmp.SendXcmpDataBroadcast(DataSessionState.DATA,
                msg.SessionID,
