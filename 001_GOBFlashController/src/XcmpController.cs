@@ -263,7 +263,7 @@ namespace GOBFlash.Controller
                 _transactionTimer.Dispose();
                 Disconnect();
                 UpdateStatus(status);
-            }, null, milliseconds, -1);
+            }, null, milliseconds, System.Threading.Timeout.Infinite);
         }
 
         private void Connect()
@@ -327,7 +327,7 @@ namespace GOBFlash.Controller
             {
                 // Re-arms the 5 s watchdog, so the timeout counts from the latest reply and not
                 // from the start of the test.
-                _transactionTimer.Change(5000, -1);
+                _transactionTimer.Change(5000, System.Threading.Timeout.Infinite);
             }
 
             UpdateStatus(Status.ConnectionTestPassed);
@@ -346,7 +346,7 @@ namespace GOBFlash.Controller
         {
             if (_transactionTimer != null)
             {
-                _transactionTimer.Change(5000, -1);
+                _transactionTimer.Change(5000, System.Threading.Timeout.Infinite);
             }
 
             var reply = (XcmpVersionInfoReply)message;
@@ -460,7 +460,7 @@ namespace GOBFlash.Controller
 
                 Disconnect();
                 UpdateStatus(Status.SessionExpired);
-            }, null, 5000, -1);
+            }, null, 5000, System.Threading.Timeout.Infinite);
 
             _xcmp.SendXcmpDataRequest(DataTransferFunction.START_SESSION,
                 DataProtocol.GOB_PROTOCOL,
@@ -657,7 +657,7 @@ namespace GOBFlash.Controller
         {
             if (_transactionTimer != null)
             {
-                _transactionTimer.Change(5000, -1);
+                _transactionTimer.Change(5000, System.Threading.Timeout.Infinite);
             }
 
             var bcast = (XcmpDataBroadcast)message;
@@ -858,7 +858,7 @@ namespace GOBFlash.Controller
         {
             if (_transactionTimer != null)
             {
-                _transactionTimer.Change(5000, -1);
+                _transactionTimer.Change(5000, System.Threading.Timeout.Infinite);
             }
 
             if (msg.Result == ResultCodes.Success)
