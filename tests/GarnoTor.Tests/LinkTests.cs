@@ -71,12 +71,12 @@ namespace GarnoTor.Tests
         static Transport.TcpConnection Connect(BlockingCollection<object> got)
         {
             var link = new Transport.TcpConnection(Ip);
-            link.VIdTRZQbr += (s, e) => got.Add("connected");
-            link.UM063Vu9m += (s, r, v) => got.Add(v);
-            link.DnchIp4uB += (s, r, v) => got.Add(v);
-            link.QvWuSfD1i.F7ldSZrGX1 += (s, a, d) => got.Add(d);
-            link.QvWuSfD1i.o8wd7cyMcE += (s, a, r) => got.Add(r);
-            link.QvWuSfD1i.hobCUt8mO8 += (s, a, o, r, c) => got.Add(r);
+            link.Connected += (s, e) => got.Add("connected");
+            link.StatusReplyReceived += (s, r, v) => got.Add(v);
+            link.VersionReplyReceived += (s, r, v) => got.Add(v);
+            link.DataProgramm.ReadReceived += (s, a, d) => got.Add(d);
+            link.DataProgramm.WriteReceived += (s, a, r) => got.Add(r);
+            link.DataProgramm.FwWriteReceived += (s, a, o, r, c) => got.Add(r);
             Assert.Equal("connected", Next(got));
             return link;
         }
@@ -88,13 +88,13 @@ namespace GarnoTor.Tests
             var link = Connect(got);
             try
             {
-                link.DU5leHTrG(XCMP_RSTAT_CONDITION.RadioID);
+                link.RequestStatus(XCMP_RSTAT_CONDITION.RadioID);
                 Assert.Equal(0x012345u, Next(got));
-                link.H4QCgZnJk(XCMP_VERINFO_TYPE.OptionBoardFirmwareVersion);
+                link.RequestVersionInfo(XCMP_VERINFO_TYPE.OptionBoardFirmwareVersion);
                 Assert.Equal("\x00A0F342", Next(got));
-                link.H4QCgZnJk(XCMP_VERINFO_TYPE.OptionBoardHardwareVersion);
+                link.RequestVersionInfo(XCMP_VERINFO_TYPE.OptionBoardHardwareVersion);
                 Assert.Equal("hw 1.0", Next(got));
-                link.ikFduGmi3(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address);
+                link.SendData(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address);
                 Assert.Equal(board.Codeplug, (byte[])Next(got));
             }
             finally
@@ -111,12 +111,12 @@ namespace GarnoTor.Tests
             try
             {
                 // Another radio's address: the radio refuses the request, the read gets no data.
-                link.ikFduGmi3(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address + 1);
+                link.SendData(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address + 1);
                 Assert.Empty((byte[])Next(got));
                 // The board's error reply to a codeplug it can't take, and to a block with no open.
-                link.ikFduGmi3(new byte[] { (byte)CPackets.EProgrammRequestAction.write, 0, 0, 0, 1 }, XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address);
+                link.SendData(new byte[] { (byte)CPackets.EProgrammRequestAction.write, 0, 0, 0, 1 }, XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address);
                 Assert.Equal(FriendlyProgrammWriteResult.Error, Next(got));
-                link.ikFduGmi3(CPackets.GetFwWritePacket(new byte[256], 0, 0), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address);
+                link.SendData(CPackets.GetFwWritePacket(new byte[256], 0, 0), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, Address);
                 Assert.Equal(FriendlyProgrammFwWriteResult.Error, Next(got));
             }
             finally
@@ -171,7 +171,7 @@ namespace GarnoTor.Tests
             var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             socket.Connect(listener.LocalEndpoint);
             var link = new Transport.TcpConnection(socket);
-            link.UM063Vu9m += (s, r, v) => got.Add(v);
+            link.StatusReplyReceived += (s, r, v) => got.Add(v);
             try
             {
                 using (var radio = listener.AcceptSocket())
@@ -219,8 +219,8 @@ namespace GarnoTor.Tests
         {
             var p = new Probe();
             var got = new BlockingCollection<object>();
-            p.UM063Vu9m += (s, r, v) => got.Add(v);
-            p.DnchIp4uB += (s, r, v) => got.Add(v);
+            p.StatusReplyReceived += (s, r, v) => got.Add(v);
+            p.VersionReplyReceived += (s, r, v) => got.Add(v);
             p.Feed(Frame(XNL_MESSAGE.XNL_DATA_MSG, 3, 6, 0x0102, 0x80, 0x0E, 0, 14, 0x01, 0x02, 0x03),
                 Frame(XNL_MESSAGE.XNL_DATA_MSG, 4, 6, 0x0103, 0x80, 0x0F, 0, 0x00, (byte)'5', (byte)'3', (byte)'4', (byte)'2', 0));
             Assert.Equal(0x010203u, Next(got));
@@ -257,7 +257,7 @@ namespace GarnoTor.Tests
             Assert.False(p.Status.Authorized);
             p.Feed(Frame(XNL_MESSAGE.XNL_CONNECTION_REPLY, 0, 6, 0, 1, 5, 0, 0x22, 0x0A, 0x22));
             Assert.True(p.Status.Authorized);
-            p.DU5leHTrG(XCMP_RSTAT_CONDITION.RadioID);
+            p.RequestStatus(XCMP_RSTAT_CONDITION.RadioID);
             CXNLMsg request = p.Out.Last();
             Assert.Equal(new[] { 0x0006, 0x0022, 0x05 }, new[] { request.XNLDestinationAddress, request.XNLSourceAddress, request.XNLTrans >> 8 });
         }
@@ -266,7 +266,7 @@ namespace GarnoTor.Tests
         public void XNLSendTimer_ResendsAnUnackedRequestTwiceThenGivesUp()
         {
             var p = new Probe();
-            p.H4QCgZnJk(XCMP_VERINFO_TYPE.OptionBoardFirmwareVersion);
+            p.RequestVersionInfo(XCMP_VERINFO_TYPE.OptionBoardFirmwareVersion);
             CXNLMsg msg = p.Out[0];
             p.Out.Clear();
             p.Tick(msg);

@@ -35,8 +35,8 @@ using SyvaTo.Manager.User.FormProgress;
             this.Session =
                 new Transport.TcpConnection(this.address);
             // Handlers are kept in fields so each one can be detached after its expected reply.
-            this.Session.DnchIp4uB += this.versionReplyHandler = new SyvaTo.Manager.XNL_XCMP.XCMPReplyEventHandler(this.OnVersionReplyReceived);
-            this.Session.VIdTRZQbr += this.connectedHandler = new SyvaTo.Manager.XNL_XCMP.MyEventHandler(this.OnConnected);
+            this.Session.VersionReplyReceived += this.versionReplyHandler = new SyvaTo.Manager.XNL_XCMP.XCMPReplyEventHandler(this.OnVersionReplyReceived);
+            this.Session.Connected += this.connectedHandler = new SyvaTo.Manager.XNL_XCMP.MyEventHandler(this.OnConnected);
             this.timer1.Start();
         }
 
@@ -54,12 +54,12 @@ using SyvaTo.Manager.User.FormProgress;
                 {
                     this.firmwareVersion =  value as string;
                     this.timer1.Start();
-                    this.Session.H4QCgZnJk( XCMP_VERINFO_TYPE.OptionBoardHardwareVersion);
+                    this.Session.RequestVersionInfo( XCMP_VERINFO_TYPE.OptionBoardHardwareVersion);
                 }
                 else
                 {
                     this.hardwareVersion = value as string;
-                    this.Session.DnchIp4uB -= this.versionReplyHandler;
+                    this.Session.VersionReplyReceived -= this.versionReplyHandler;
                     
                     ConnectOK();
                 }
@@ -87,14 +87,14 @@ using SyvaTo.Manager.User.FormProgress;
         {
             // Detached before sending, so a repeated connect event cannot send a second status
             // request.
-            this.Session.VIdTRZQbr -= this.connectedHandler;
-            this.Session.UM063Vu9m += this.statusReplyHandler = new SyvaTo.Manager.XNL_XCMP.XCMPReplyEventHandler(this.OnStatusReply);
-            this.Session.DU5leHTrG( XCMP_RSTAT_CONDITION.RadioID);
+            this.Session.Connected -= this.connectedHandler;
+            this.Session.StatusReplyReceived += this.statusReplyHandler = new SyvaTo.Manager.XNL_XCMP.XCMPReplyEventHandler(this.OnStatusReply);
+            this.Session.RequestStatus( XCMP_RSTAT_CONDITION.RadioID);
         }
 
         private void OnStatusReply(object sender, XCMPReplyResult result, object value)
         {
-            this.Session.UM063Vu9m -= this.statusReplyHandler;
+            this.Session.StatusReplyReceived -= this.statusReplyHandler;
             // A refused request carries no radio ID: the dialog is cancelled on its own thread, as
             // for a refused version request.
             if (result != XCMPReplyResult.Success)
@@ -103,7 +103,7 @@ using SyvaTo.Manager.User.FormProgress;
                 return;
             }
             this.optionBoardFirmware = (uint)value;
-            this.Session.H4QCgZnJk( XCMP_VERINFO_TYPE.OptionBoardFirmwareVersion);
+            this.Session.RequestVersionInfo( XCMP_VERINFO_TYPE.OptionBoardFirmwareVersion);
         }
     }
 }

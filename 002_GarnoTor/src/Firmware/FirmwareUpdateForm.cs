@@ -37,13 +37,13 @@ namespace Firmware
             this.timer1.Stop();
             if (fwWriteHandler != null)
             {
-                this.Session.QvWuSfD1i.hobCUt8mO8 -= fwWriteHandler;
+                this.Session.DataProgramm.FwWriteReceived -= fwWriteHandler;
             }
             if (fwEndWriteHandler != null)
             {
-                this.Session.QvWuSfD1i.jQCCmCJa0f -= fwEndWriteHandler;
+                this.Session.DataProgramm.FwEndWriteReceived -= fwEndWriteHandler;
             }
-            this.Session.MSPSQnF2w();
+            this.Session.EndExchange();
         }
 
 
@@ -86,10 +86,10 @@ namespace Firmware
                 this.progressBar1.Style = ProgressBarStyle.Continuous;
                 this.progressBar1.Maximum = firmwareImage.Length;
                 this.Text = SyvaTo.Manager.User.Resource1.strUpdate;
-                this.Session.QvWuSfD1i.hobCUt8mO8 += this.fwWriteHandler = new XCMPDataProgrammFwWriteEventHandler(this.OnFwWriteReceived);
+                this.Session.DataProgramm.FwWriteReceived += this.fwWriteHandler = new XCMPDataProgrammFwWriteEventHandler(this.OnFwWriteReceived);
                 this.progressBar1.Maximum = firmwareImage.Length;
-                this.Session.GjYHhJS9y(XCMP_Device_Management_Request_Function.Start);
-                this.Session.ikFduGmi3(CPackets.GetFwBeginWritePacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
+                this.Session.RequestDeviceManagement(XCMP_Device_Management_Request_Function.Start);
+                this.Session.SendData(CPackets.GetFwBeginWritePacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
                 this.timer1.Start();
                 return;
             }
@@ -116,10 +116,10 @@ namespace Firmware
                 }
                 else
                 {
-                    this.Session.QvWuSfD1i.jQCCmCJa0f += this.fwEndWriteHandler = new XCMPDataProgrammFwEndWriteEventHandler(this.OnFwEndWriteReceived);
+                    this.Session.DataProgramm.FwEndWriteReceived += this.fwEndWriteHandler = new XCMPDataProgrammFwEndWriteEventHandler(this.OnFwEndWriteReceived);
                     data = CPackets.GetFwEndWritePacket(this.firmwareImage, offset);
                 }
-                this.Session.ikFduGmi3(data, XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
+                this.Session.SendData(data, XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
                 this.timer1.Start();
                 return;
             }
@@ -171,7 +171,7 @@ namespace Firmware
         {
             if (result == FriendlyProgrammFwWriteResult.OK)
             {
-                this.Session.ikFduGmi3(CPackets.GetResetDevicePacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
+                this.Session.SendData(CPackets.GetResetDevicePacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
                 this.timer1.Stop();
 
                 Timer resetTimer = new Timer();

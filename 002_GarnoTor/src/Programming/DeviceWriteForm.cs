@@ -27,10 +27,10 @@ namespace Programming
         public override void ConnectOK()
         {
             this.Text = SyvaTo.Manager.User.Resource1.strWrite;
-            this.Session.QvWuSfD1i.F7ldSZrGX1 += this.readHandler = new XCMPDataProgrammReadEventHandler(this.OnReadReceived);
+            this.Session.DataProgramm.ReadReceived += this.readHandler = new XCMPDataProgrammReadEventHandler(this.OnReadReceived);
             // Every packet goes to 0x0C000000 plus the firmware value read during connect. For
             // example, a value of 5 gives 0x0C000005; uint addition wraps silently on overflow.
-            this.Session.ikFduGmi3(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
+            this.Session.SendData(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
             this.timer1.Start();
         }
 
@@ -43,13 +43,13 @@ namespace Programming
             this.timer1.Stop();
             if (this.readHandler != null)
             {
-                this.Session.QvWuSfD1i.F7ldSZrGX1 -= this.readHandler;
+                this.Session.DataProgramm.ReadReceived -= this.readHandler;
             }
             if (this.writeHandler != null)
             {
-                this.Session.QvWuSfD1i.o8wd7cyMcE -= this.writeHandler;
+                this.Session.DataProgramm.WriteReceived -= this.writeHandler;
             }
-            this.Session.MSPSQnF2w();
+            this.Session.EndExchange();
         }
 
         private void OnRead(object sender, uint source, byte[] data)
@@ -59,7 +59,7 @@ namespace Programming
             if (data.Length > 0)
             {
                 // Attached before the write is sent, so a quick reply is not missed.
-                this.Session.QvWuSfD1i.o8wd7cyMcE += this.writeHandler = new XCMPDataProgrammWriteEventHandler(this.OnWriteReceived);
+                this.Session.DataProgramm.WriteReceived += this.writeHandler = new XCMPDataProgrammWriteEventHandler(this.OnWriteReceived);
                 try
                 {
                     // The board's settings are parsed and combined with the supplied device
@@ -67,11 +67,11 @@ namespace Programming
                     // unchanged.
                     BaseDevice _mDev = BaseDevice.OnReadData(data);
                     _mDev.Clone(device);
-                    this.Session.ikFduGmi3(CPackets.GetWritePacket(_mDev), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
+                    this.Session.SendData(CPackets.GetWritePacket(_mDev), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
                 }
                 catch
                 {
-                    this.Session.ikFduGmi3(CPackets.GetWritePacket(this.device), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
+                    this.Session.SendData(CPackets.GetWritePacket(this.device), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
                 }
                 return;
             }

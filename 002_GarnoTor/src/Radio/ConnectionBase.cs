@@ -15,7 +15,7 @@ namespace Radio
     /// The XNL link to a radio and the XCMP requests carried on it. The transport sends what is
     /// queued in msgOut and hands every received buffer to HandleXnlMsg. Connecting runs: master
     /// status, auth key request and reply, connection request and reply, system map, then the
-    /// device init status exchange, after which VIdTRZQbr fires.
+    /// device init status exchange, after which Connected fires.
     /// </summary>
     public abstract class ConnectionBase
     {
@@ -33,10 +33,10 @@ namespace Radio
         protected MsgList<CXNLMsg> msgOut;
         private byte lastRequest;
 
-        public XCMPDataProgramm QvWuSfD1i = new XCMPDataProgramm();
-        public event MyEventHandler VIdTRZQbr;
-        public event XCMPReplyEventHandler UM063Vu9m;
-        public event XCMPReplyEventHandler DnchIp4uB;
+        public XCMPDataProgramm DataProgramm = new XCMPDataProgramm();
+        public event MyEventHandler Connected;
+        public event XCMPReplyEventHandler StatusReplyReceived;
+        public event XCMPReplyEventHandler VersionReplyReceived;
 
         protected ConnectionBase()
         {
@@ -49,12 +49,12 @@ namespace Radio
 
         protected abstract void SysMapMsgHandler(ref CXNLMsg recvXnlMsg);
 
-        public void DU5leHTrG(XCMP_RSTAT_CONDITION condition)
+        public void RequestStatus(XCMP_RSTAT_CONDITION condition)
         {
             SendXcmp(EXcmpOpcode.RSTATUS, (byte)condition);
         }
 
-        public void H4QCgZnJk(XCMP_VERINFO_TYPE type)
+        public void RequestVersionInfo(XCMP_VERINFO_TYPE type)
         {
             SendXcmp(EXcmpOpcode.VERINFO, (byte)type);
         }
@@ -62,7 +62,7 @@ namespace Radio
         /// <summary>
         /// Addressed to the option board found in the system map.
         /// </summary>
-        public void GjYHhJS9y(XCMP_Device_Management_Request_Function function)
+        public void RequestDeviceManagement(XCMP_Device_Management_Request_Function function)
         {
             SendXcmp(EXcmpOpcode.DEVMGMTREQ, (byte)function, (byte)(status.oboardXNLAddres >> 8), (byte)status.oboardXNLAddres);
         }
@@ -71,7 +71,7 @@ namespace Radio
         /// DATAREQ: function, protocol, address type, address size, IPv4 address, port, data
         /// length and data, numbers big-endian. The board answers in a DATABRDCST of the same layout.
         /// </summary>
-        public void ikFduGmi3(byte[] data, XCMP_DATA_FUNCTION function, XCMP_DATA_PROTOCOLVER protocol, ushort port, uint address)
+        public void SendData(byte[] data, XCMP_DATA_FUNCTION function, XCMP_DATA_PROTOCOLVER protocol, ushort port, uint address)
         {
             lastRequest = data[0];
             byte[] args = new byte[12 + data.Length];
@@ -90,7 +90,7 @@ namespace Radio
         /// <summary>
         /// Ends the exchange: nothing queued is sent any more and no request is repeated.
         /// </summary>
-        public void MSPSQnF2w()
+        public void EndExchange()
         {
             msgOut.Clear();
             status.Authorized = false;
@@ -203,7 +203,7 @@ namespace Radio
                     }
                     else if (buf[20] == 2)
                     {
-                        VIdTRZQbr?.Invoke(this, null);
+                        Connected?.Invoke(this, null);
                     }
                     break;
                 case EXcmpOpcode.RSTATUSR:
@@ -214,18 +214,18 @@ namespace Radio
                         value = (value << 8) | buf[i];
                     }
                     status.mainRadioID = value;
-                    UM063Vu9m?.Invoke(this, msg.XCMPReplyResult, value);
+                    StatusReplyReceived?.Invoke(this, msg.XCMPReplyResult, value);
                     break;
                 case EXcmpOpcode.VERINFOR:
                     // One char a byte, so the version strings keep every code below 256.
                     string version = end > 17 ? latin1.GetString(buf, 17, end - 17).TrimEnd('\0') : null;
-                    DnchIp4uB?.Invoke(this, msg.XCMPReplyResult, version);
+                    VersionReplyReceived?.Invoke(this, msg.XCMPReplyResult, version);
                     break;
                 case EXcmpOpcode.DATAREP:
                     // A refused request gets the error reply of the request it carried.
                     if (msg.XCMPReplyResult != XCMPReplyResult.Success)
                     {
-                        QvWuSfD1i.OnReply(this, 0, new byte[] { (byte)CPackets.EProgrammReplyAction.error }, lastRequest);
+                        DataProgramm.OnReply(this, 0, new byte[] { (byte)CPackets.EProgrammReplyAction.error }, lastRequest);
                     }
                     break;
                 case EXcmpOpcode.DATABRDCST:
@@ -237,7 +237,7 @@ namespace Radio
                     }
                     byte[] data = new byte[msg.GetUInt16FromBuf(22 + size)];
                     Array.Copy(buf, 24 + size, data, 0, data.Length);
-                    QvWuSfD1i.OnReply(this, address, data, lastRequest);
+                    DataProgramm.OnReply(this, address, data, lastRequest);
                     break;
             }
         }
@@ -299,10 +299,10 @@ namespace Radio
     /// </summary>
     public class XCMPDataProgramm
     {
-        public event XCMPDataProgrammReadEventHandler F7ldSZrGX1;
-        public event XCMPDataProgrammWriteEventHandler o8wd7cyMcE;
-        public event XCMPDataProgrammFwWriteEventHandler hobCUt8mO8;
-        public event XCMPDataProgrammFwEndWriteEventHandler jQCCmCJa0f;
+        public event XCMPDataProgrammReadEventHandler ReadReceived;
+        public event XCMPDataProgrammWriteEventHandler WriteReceived;
+        public event XCMPDataProgrammFwWriteEventHandler FwWriteReceived;
+        public event XCMPDataProgrammFwEndWriteEventHandler FwEndWriteReceived;
 
         internal void OnReply(object sender, uint source, byte[] reply, byte request)
         {
@@ -313,25 +313,25 @@ namespace Radio
                 case CPackets.EProgrammReplyAction.read:
                     byte[] data = new byte[ok ? reply.Length - 1 : 0];
                     Array.Copy(reply, 1, data, 0, data.Length);
-                    F7ldSZrGX1?.Invoke(sender, source, data);
+                    ReadReceived?.Invoke(sender, source, data);
                     break;
                 case CPackets.EProgrammReplyAction.write:
-                    o8wd7cyMcE?.Invoke(sender, source, ok ? FriendlyProgrammWriteResult.OK : FriendlyProgrammWriteResult.Error);
+                    WriteReceived?.Invoke(sender, source, ok ? FriendlyProgrammWriteResult.OK : FriendlyProgrammWriteResult.Error);
                     break;
                 case CPackets.EProgrammReplyAction.fw_start_write:
                 case CPackets.EProgrammReplyAction.fw_write:
                     // Next block index (offset / 256) and the code for that block.
                     if (ok)
                     {
-                        hobCUt8mO8?.Invoke(sender, source, reply[1] << 8, FriendlyProgrammFwWriteResult.OK, reply[2]);
+                        FwWriteReceived?.Invoke(sender, source, reply[1] << 8, FriendlyProgrammFwWriteResult.OK, reply[2]);
                     }
                     else
                     {
-                        hobCUt8mO8?.Invoke(sender, source, 0, FriendlyProgrammFwWriteResult.Error, 0);
+                        FwWriteReceived?.Invoke(sender, source, 0, FriendlyProgrammFwWriteResult.Error, 0);
                     }
                     break;
                 case CPackets.EProgrammReplyAction.fw_close_write:
-                    jQCCmCJa0f?.Invoke(sender, source, ok ? FriendlyProgrammFwWriteResult.OK : FriendlyProgrammFwWriteResult.Error);
+                    FwEndWriteReceived?.Invoke(sender, source, ok ? FriendlyProgrammFwWriteResult.OK : FriendlyProgrammFwWriteResult.Error);
                     break;
             }
         }

@@ -25,8 +25,8 @@ namespace SyvaTo.Manager.User.Usb
         public override void ConnectOK()
         {
             this.Text = Resource1.strRead;
-            this.Session.QvWuSfD1i.F7ldSZrGX1 += this.readHandler = new XCMPDataProgrammReadEventHandler(this.OnReadReceived);
-            this.Session.ikFduGmi3(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
+            this.Session.DataProgramm.ReadReceived += this.readHandler = new XCMPDataProgrammReadEventHandler(this.OnReadReceived);
+            this.Session.SendData(CPackets.GetReadPacket(), XCMP_DATA_FUNCTION.SingleDataUnit, XCMP_DATA_PROTOCOLVER.RawData, 4004, 0x0C000000u + this.optionBoardFirmware);
             this.timer1.Start();
         }
 
@@ -35,9 +35,9 @@ namespace SyvaTo.Manager.User.Usb
             this.timer1.Stop();
             if (this.readHandler != null)
             {
-                this.Session.QvWuSfD1i.F7ldSZrGX1 -= this.readHandler;
+                this.Session.DataProgramm.ReadReceived -= this.readHandler;
             }
-            this.Session.MSPSQnF2w();
+            this.Session.EndExchange();
         }
 
         private void OnReadReceived(object sender, uint source, byte[] data)
