@@ -80,7 +80,7 @@ namespace SwiftBoard
                     {
                         byte[] buf = new byte[((head[0] << 8) | head[1]) + 2];
                         head.CopyTo(buf, 0);
-                        if (buf.Length < CXNLMsg.XCMP_PACKET_OFSET || !Read(buf, 2, buf.Length - 2))
+                        if (buf.Length < CXNLMsg.XCMP_PACKET_OFFSET || !Read(buf, 2, buf.Length - 2))
                         {
                             break;
                         }
@@ -239,7 +239,7 @@ namespace SwiftBoard
 
             private byte[] Frame(XNL_MESSAGE opcode, byte protocol, byte msgFlag, ushort destination, ushort trans, byte[] payload)
             {
-                byte[] buf = new byte[CXNLMsg.XCMP_PACKET_OFSET + payload.Length];
+                byte[] buf = new byte[CXNLMsg.XCMP_PACKET_OFFSET + payload.Length];
                 Put(buf, 0, (ushort)(buf.Length - 2));
                 Put(buf, 2, (ushort)opcode);
                 buf[4] = protocol;
@@ -248,7 +248,7 @@ namespace SwiftBoard
                 Put(buf, 8, RadioAddress);
                 Put(buf, 10, trans);
                 Put(buf, 12, (ushort)payload.Length);
-                payload.CopyTo(buf, CXNLMsg.XCMP_PACKET_OFSET);
+                payload.CopyTo(buf, CXNLMsg.XCMP_PACKET_OFFSET);
                 return buf;
             }
 

@@ -194,7 +194,7 @@ namespace GarnoTor.Tests
         // The link with no transport: frames go in through HandleXnlMsg, msgOut is read back.
         class Probe : Radio.ConnectionBase
         {
-            public MsgList<CXNLMsg> Out { get { return msgOut; } }
+            public MsgList Out { get { return msgOut; } }
             public CStatus Status { get { return status; } }
             public override void Dispose() { }
             protected override void SysMapMsgHandler(ref CXNLMsg recvXnlMsg) { }

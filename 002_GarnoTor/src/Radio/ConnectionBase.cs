@@ -30,7 +30,7 @@ namespace Radio
         protected IPEndPoint netEP;
         protected CStatus status;
         protected AutoResetEvent resetEvent;
-        protected MsgList<CXNLMsg> msgOut;
+        protected MsgList msgOut;
         private byte lastRequest;
 
         public XCMPDataProgramm DataProgramm = new XCMPDataProgramm();
@@ -42,7 +42,7 @@ namespace Radio
         {
             status = new CStatus();
             resetEvent = new AutoResetEvent(false);
-            msgOut = new MsgList<CXNLMsg>(resetEvent);
+            msgOut = new MsgList(resetEvent);
         }
 
         public abstract void Dispose();
@@ -64,7 +64,7 @@ namespace Radio
         /// </summary>
         public void RequestDeviceManagement(XCMP_Device_Management_Request_Function function)
         {
-            SendXcmp(EXcmpOpcode.DEVMGMTREQ, (byte)function, (byte)(status.oboardXNLAddres >> 8), (byte)status.oboardXNLAddres);
+            SendXcmp(EXcmpOpcode.DEVMGMTREQ, (byte)function, (byte)(status.optionBoardXNLAddress >> 8), (byte)status.optionBoardXNLAddress);
         }
 
         /// <summary>
@@ -104,10 +104,10 @@ namespace Radio
         {
             byte[] buf = recvXnlMsg.buf;
             int offset = 0;
-            while (offset + CXNLMsg.XCMP_PACKET_OFSET <= buf.Length)
+            while (offset + CXNLMsg.XCMP_PACKET_OFFSET <= buf.Length)
             {
                 int length = ((buf[offset] << 8) | buf[offset + 1]) + 2;
-                if (length < CXNLMsg.XCMP_PACKET_OFSET || offset + length > buf.Length)
+                if (length < CXNLMsg.XCMP_PACKET_OFFSET || offset + length > buf.Length)
                 {
                     break;
                 }
@@ -143,12 +143,12 @@ namespace Radio
             switch ((XNL_MESSAGE)msg.XNLOpcode)
             {
                 case XNL_MESSAGE.XNL_MASTER_STATUS_BRDCAST:
-                    status.masterXNLAddres = msg.XNLSourceAddress;
-                    SendXnl(XNL_MESSAGE.XNL_AUTH_KEY_REQ, 0, 0, status.masterXNLAddres, 0, new byte[0]);
+                    status.masterXNLAddress = msg.XNLSourceAddress;
+                    SendXnl(XNL_MESSAGE.XNL_AUTH_KEY_REQ, 0, 0, status.masterXNLAddress, 0, new byte[0]);
                     break;
                 case XNL_MESSAGE.XNL_AUTH_KEY_REPLY:
                     // Temporary address, then the 8-byte value to encrypt.
-                    status.mainXNLAddres = msg.GetUInt16FromBuf(14);
+                    status.mainXNLAddress = msg.GetUInt16FromBuf(14);
                     status.keyWord1 = msg.GetUInt32FromBuf(16);
                     status.keyWord2 = msg.GetUInt32FromBuf(20);
                     uint v0 = status.keyWord1, v1 = status.keyWord2;
@@ -164,15 +164,15 @@ namespace Radio
                     PutUInt16(request, 6, (ushort)v0);
                     PutUInt16(request, 8, (ushort)(v1 >> 16));
                     PutUInt16(request, 10, (ushort)v1);
-                    SendXnl(XNL_MESSAGE.XNL_CONNECTION_REQUEST, 0, 0, status.masterXNLAddres, 0, request);
+                    SendXnl(XNL_MESSAGE.XNL_CONNECTION_REQUEST, 0, 0, status.masterXNLAddress, 0, request);
                     break;
                 case XNL_MESSAGE.XNL_CONNECTION_REPLY:
                     // Result (1 is success), transaction base, address, logical address.
                     if (buf[14] == 1)
                     {
                         status.transactionIdBase = buf[15];
-                        status.mainXNLAddres = msg.GetUInt16FromBuf(16);
-                        status.logiacalAddres = msg.GetUInt16FromBuf(18);
+                        status.mainXNLAddress = msg.GetUInt16FromBuf(16);
+                        status.logicalAddress = msg.GetUInt16FromBuf(18);
                         status.Authorized = true;
                     }
                     break;
@@ -192,7 +192,7 @@ namespace Radio
         private void HandleXcmp(CXNLMsg msg)
         {
             byte[] buf = msg.buf;
-            int end = CXNLMsg.XCMP_PACKET_OFSET + msg.PayloadLenght;
+            int end = CXNLMsg.XCMP_PACKET_OFFSET + msg.PayloadLength;
             switch ((EXcmpOpcode)msg.XCMPOpcode)
             {
                 case EXcmpOpcode.DEVINITSTS:
@@ -252,16 +252,16 @@ namespace Radio
 
         private void SendXnl(XNL_MESSAGE opcode, byte protocol, byte flag, ushort destination, ushort transaction, byte[] payload)
         {
-            byte[] buf = new byte[CXNLMsg.XCMP_PACKET_OFSET + payload.Length];
+            byte[] buf = new byte[CXNLMsg.XCMP_PACKET_OFFSET + payload.Length];
             PutUInt16(buf, 0, (ushort)(buf.Length - 2));
             PutUInt16(buf, 2, (ushort)opcode);
             buf[4] = protocol;
             buf[5] = flag;
             PutUInt16(buf, 6, destination);
-            PutUInt16(buf, 8, status.mainXNLAddres);
+            PutUInt16(buf, 8, status.mainXNLAddress);
             PutUInt16(buf, 10, transaction);
             PutUInt16(buf, 12, (ushort)payload.Length);
-            Array.Copy(payload, 0, buf, CXNLMsg.XCMP_PACKET_OFSET, payload.Length);
+            Array.Copy(payload, 0, buf, CXNLMsg.XCMP_PACKET_OFFSET, payload.Length);
             msgOut.Add(new CXNLMsg(buf, netEP));
         }
 

@@ -69,7 +69,7 @@ namespace Transport
             {
                 if (recvXnlMsg.buf[16 + i * 5] == 0x07)
                 {
-                    status.oboardXNLAddres = recvXnlMsg.GetUInt16FromBuf(18 + i * 5);
+                    status.optionBoardXNLAddress = recvXnlMsg.GetUInt16FromBuf(18 + i * 5);
                     break;
                 }
             }

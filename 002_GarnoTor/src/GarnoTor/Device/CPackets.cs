@@ -113,31 +113,31 @@ namespace GarnoTor.Device
         /// <summary>
         /// Builds one 260-byte firmware chunk: opcode, the block index (offset / 256, low byte
         /// only), the CRC16 of the plain 256 bytes stored little-endian, and then the 256 bytes
-        /// after Coder. nFileOfset must be a multiple of 256 with 256 bytes left in the buffer, or
+        /// after Coder. nFileOffset must be a multiple of 256 with 256 bytes left in the buffer, or
         /// Array.Copy throws. Example: offset 0x0300 gives Req[1] = 3.
         /// </summary>
-        public static byte[] GetFwWritePacket(byte[] pUpgradeBuf, int nFileOfset, byte nCode)
+        public static byte[] GetFwWritePacket(byte[] pUpgradeBuf, int nFileOffset, byte nCode)
         {
             byte[] Req = new byte[260];
             Req[0] = (byte)EProgrammRequestAction.fw_write;
-            Req[1] = (byte)(nFileOfset >> 8);
+            Req[1] = (byte)(nFileOffset >> 8);
             // The CRC is taken before encoding, so it covers the plain data.
-            Helper.WriteLeUInt16(Req, 2, (ushort)Helper.calc_crc16(pUpgradeBuf, nFileOfset, 256));
+            Helper.WriteLeUInt16(Req, 2, (ushort)Helper.calc_crc16(pUpgradeBuf, nFileOffset, 256));
             byte[] tmp = new byte[256];
-            System.Array.Copy(pUpgradeBuf, nFileOfset, tmp, 0, 256);
+            System.Array.Copy(pUpgradeBuf, nFileOffset, tmp, 0, 256);
             Helper.Coder(ref tmp, nCode);
             System.Array.Copy(tmp, 0, Req, 4, 256);
             return Req;
         }
 
-        public static byte[] GetNrfFwWritePacket(byte[] pUpgradeBuf, int nFileOfset, byte nCode)
+        public static byte[] GetNrfFwWritePacket(byte[] pUpgradeBuf, int nFileOffset, byte nCode)
         {
             byte[] Req = new byte[260];
             Req[0] = (byte)EProgrammRequestAction.nrf_fw_write;
-            Req[1] = (byte)(nFileOfset >> 8);
-            Helper.WriteLeUInt16(Req, 2, (ushort)Helper.calc_crc16(pUpgradeBuf, nFileOfset, 256));
+            Req[1] = (byte)(nFileOffset >> 8);
+            Helper.WriteLeUInt16(Req, 2, (ushort)Helper.calc_crc16(pUpgradeBuf, nFileOffset, 256));
             byte[] tmp = new byte[256];
-            System.Array.Copy(pUpgradeBuf, nFileOfset, tmp, 0, 256);
+            System.Array.Copy(pUpgradeBuf, nFileOffset, tmp, 0, 256);
             Helper.Coder(ref tmp, nCode);
             System.Array.Copy(tmp, 0, Req, 4, 256);
             return Req;
@@ -147,20 +147,20 @@ namespace GarnoTor.Device
         /// Ends the firmware transfer with the CRC16 of the whole image, so the device can check
         /// the complete image.
         /// </summary>
-        public static byte[] GetFwEndWritePacket(byte[] pUpgradeBuf, int nFileOfset)
+        public static byte[] GetFwEndWritePacket(byte[] pUpgradeBuf, int nFileOffset)
         {
             byte[] Req = new byte[4];
             Req[0] = (byte)EProgrammRequestAction.fw_close_write;
-            Req[1] = (byte)(nFileOfset >> 8);
+            Req[1] = (byte)(nFileOffset >> 8);
             Helper.WriteLeUInt16(Req, 2, (ushort)Helper.calc_crc16(pUpgradeBuf));
             return Req;
         }
 
-        public static byte[] GetNrfFwEndWritePacket(byte[] pUpgradeBuf, int nFileOfset)
+        public static byte[] GetNrfFwEndWritePacket(byte[] pUpgradeBuf, int nFileOffset)
         {
             byte[] Req = new byte[4];
             Req[0] = (byte)EProgrammRequestAction.nrf_fw_close_write;
-            Req[1] = (byte)(nFileOfset >> 8);
+            Req[1] = (byte)(nFileOffset >> 8);
             Helper.WriteLeUInt16(Req, 2, (ushort)Helper.calc_crc16(pUpgradeBuf));
             return Req;
         }

@@ -6,7 +6,7 @@ namespace SyvaTo.Manager.Lib {
     /// <summary>
     /// Only the *Msg methods lock; calling the inherited List members directly bypasses the lock.
     /// </summary>
-    class LockedMsgList<T>: List<CXNLMsg> {
+    class LockedMsgList: List<CXNLMsg> {
         public void AddMsg(CXNLMsg e) {
             lock (thisLock) {
                 Add(e);

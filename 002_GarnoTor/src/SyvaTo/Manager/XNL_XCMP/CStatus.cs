@@ -9,11 +9,11 @@ namespace SyvaTo.Manager.XNL_XCMP
     /// </summary>
     public class CStatus
     {
-        public ushort masterXNLAddres;
-        public ushort oboardXNLAddres;
-        public ushort mainXNLAddres;
+        public ushort masterXNLAddress;
+        public ushort optionBoardXNLAddress;
+        public ushort mainXNLAddress;
         public uint mainRadioID;
-        public ushort logiacalAddres;
+        public ushort logicalAddress;
         public uint keyWord1;
         public uint keyWord2;
         public byte transactionIdBase;

@@ -99,10 +99,10 @@ namespace SyvaTo.Manager.XNL_XCMP
     public delegate void XCMPDataProgrammFwEndWriteEventHandler(object sender, uint nRadio, FriendlyProgrammFwWriteResult nResult);
 
     /// <summary>
-    /// nFileOfset is the position in the firmware file this result refers to. nCode carries a raw
+    /// nFileOffset is the position in the firmware file this result refers to. nCode carries a raw
     /// byte beside the result.
     /// </summary>
-    public delegate void XCMPDataProgrammFwWriteEventHandler(object sender, uint nRadio, int nFileOfset, FriendlyProgrammFwWriteResult nResult, byte nCode);
+    public delegate void XCMPDataProgrammFwWriteEventHandler(object sender, uint nRadio, int nFileOffset, FriendlyProgrammFwWriteResult nResult, byte nCode);
 
     public delegate void XCMPDataProgrammReadEventHandler(object sender, uint nRadio, byte[] pBuf);
 
