@@ -145,7 +145,7 @@ namespace SyvaTo.Manager.User.FormProgress
 		{
 			this.InitializeComponent();
 			this.dataGridViewTarget.Sort(this.dataGridViewTarget.Columns[1], System.ComponentModel.ListSortDirection.Ascending);
-			this.endpointSearchDevice = new System.Net.IPEndPoint(System.Net.IPAddress.Parse("255.255.255.255"), 3836);
+			this.endpointSearchDevice = new System.Net.IPEndPoint(System.Net.IPAddress.Broadcast, SEARCH_DEVICE_PORT);
 		}
 		public FormSearchDevice(byte cModel) : this()
 		{
@@ -163,7 +163,7 @@ namespace SyvaTo.Manager.User.FormProgress
 					socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
 					socket.DontFragment = true;
 					socket.EnableBroadcast = true;
-					socket.Bind(new System.Net.IPEndPoint(addr, 3836));
+					socket.Bind(new System.Net.IPEndPoint(addr, SEARCH_DEVICE_PORT));
 					this.RecvAsync(socket);
 					FormSearchDevice.sockets.Add(socket);
 				}
@@ -189,7 +189,7 @@ namespace SyvaTo.Manager.User.FormProgress
 		{
 			foreach (System.Net.Sockets.Socket socket in FormSearchDevice.sockets)
 			{
-				// Shutdown dropped: on an unconnected UDP socket it throws under Mono, and the sockets stayed open.
+				// No Shutdown: on an unconnected UDP socket it throws under Mono.
 				socket.Close();
 			}
 			FormSearchDevice.sockets.Clear();
@@ -197,11 +197,8 @@ namespace SyvaTo.Manager.User.FormProgress
 		public static System.Collections.Generic.List<System.Net.IPAddress> GetNetworkInterfaces()
 		{
 			System.Collections.Generic.List<System.Net.IPAddress> addressList = new System.Collections.Generic.List<System.Net.IPAddress>();
-			System.Net.NetworkInformation.NetworkInterface[] interaces = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
-			System.Net.NetworkInformation.NetworkInterface[] array = interaces;
-			for (int i = 0; i < array.Length; i++)
+			foreach (System.Net.NetworkInformation.NetworkInterface item in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
 			{
-				System.Net.NetworkInformation.NetworkInterface item = array[i];
 				if (item.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up)
 				{
 					System.Net.NetworkInformation.IPInterfaceProperties adapterProperties = item.GetIPProperties();
@@ -320,7 +317,7 @@ namespace SyvaTo.Manager.User.FormProgress
 				return null;
 			}
 		}
-		public bool DevicePassord
+		public bool DevicePassword
 		{
 			get
 			{
@@ -349,7 +346,7 @@ namespace SyvaTo.Manager.User.FormProgress
 			this.SendFind(this.endpointSearchDevice);
 			if (this.ipFarAddress != null)
 			{
-				this.SendFind(new System.Net.IPEndPoint(this.ipFarAddress, 3836));
+				this.SendFind(new System.Net.IPEndPoint(this.ipFarAddress, SEARCH_DEVICE_PORT));
 			}
 		}
 		private void DialogTargetSearch_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
@@ -363,7 +360,7 @@ namespace SyvaTo.Manager.User.FormProgress
 			{
 				this.ipFarAddress = form.ip;
 				this.SendFind(this.endpointSearchDevice);
-				this.SendFind(new System.Net.IPEndPoint(this.ipFarAddress, 3836));
+				this.SendFind(new System.Net.IPEndPoint(this.ipFarAddress, SEARCH_DEVICE_PORT));
 				this.timerIPSearch.Start();
 			}
 		}
