@@ -33,8 +33,8 @@ namespace SyvaTo.Manager.User.FormProgress
         /// Local port bound for the session socket after discovery.
         /// </summary>
         const int LOCAL_PORT = 3837;
-        const int SAVE_BYTES_NEW_BLOCK = 3836;
-        const int REMOTE_SAVE_BYTES_NEW_BLOCK = 3836;
+        const int DISCOVERY_PORT = 3836;
+        const int REMOTE_PORT = 3836;
 
         private event LanEventHandler LanEvent;
         protected Socket m_socket = null;
@@ -50,9 +50,8 @@ namespace SyvaTo.Manager.User.FormProgress
             Uqvjho9sZqcUdm9II1.to9OlUfAkZ6IRRVAWh.B4Z3IWozfSkQw();
             m_autoEvent = new AutoResetEvent(false);
             LanEvent += CallBackFun;
-            // The device endpoint uses SAVE_BYTES_NEW_BLOCK as its port, the same value used for
-            // the discovery bind.
-            m_endpoint = new IPEndPoint(IPAddress.Parse(strIPAddress), SAVE_BYTES_NEW_BLOCK);
+            // The device's port is the same number as the discovery bind.
+            m_endpoint = new IPEndPoint(IPAddress.Parse(strIPAddress), REMOTE_PORT);
             m_thread = new Thread(() =>
             {
                 // A socket error, such as a port held by another program or an unreachable
@@ -80,8 +79,7 @@ namespace SyvaTo.Manager.User.FormProgress
         {
             m_thread.Abort();
             m_timer.Dispose();
-            // Shutdown dropped: on an unconnected UDP socket it throws under Mono, and the socket
-            // stayed open.
+            // No Shutdown: on an unconnected UDP socket it throws under Mono.
             m_socket.Close();
         }
         /// <summary>
@@ -110,7 +108,7 @@ namespace SyvaTo.Manager.User.FormProgress
 
             m_socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             m_socket.DontFragment = true;
-            m_socket.Bind(new IPEndPoint(IPAddress.Any, SAVE_BYTES_NEW_BLOCK));
+            m_socket.Bind(new IPEndPoint(IPAddress.Any, DISCOVERY_PORT));
 
             m_socket.SendTo(CPackets.GetFindPacket(), m_endpoint);
 
@@ -130,18 +128,18 @@ namespace SyvaTo.Manager.User.FormProgress
         {
             if (Password == null)
             {
-                m_timer.Change(-1, -1);
+                m_timer.Change(Timeout.Infinite, Timeout.Infinite);
                 LanEvent(enmLanResult.NeedPass, null);
                 m_autoEvent.WaitOne();
                 // Re-arms the one-second watchdog once the user has answered.
-                m_timer.Change(1000, -1);
+                m_timer.Change(1000, Timeout.Infinite);
             }
 
             byte[] data = new byte[1024];
             m_socket.SendTo(CPackets.GetPasswordPacket(Password), m_endpoint);
             m_socket.Receive(data);
-            // Only reply code 158 counts as accepted; any other first byte is a password error.
-            if (data[0] == 158)
+            // Only the password reply counts as accepted; any other first byte is a password error.
+            if (data[0] == (byte)CPackets.EProgrammReplyAction.password)
                 return enmLanResult.Success;
             else
                 return enmLanResult.PassError;
@@ -155,10 +153,10 @@ namespace SyvaTo.Manager.User.FormProgress
         /// </summary>
         protected void GetFw()
         {
-            m_timer.Change(-1, -1);
+            m_timer.Change(Timeout.Infinite, Timeout.Infinite);
             LanEvent(enmLanResult.NeedFw, null);
             m_autoEvent.WaitOne();
-            m_timer.Change(1000, -1);
+            m_timer.Change(1000, Timeout.Infinite);
         }
         /// <summary>
         /// Order matters: the watchdog is armed before discovery, and the session socket is bound
@@ -168,7 +166,7 @@ namespace SyvaTo.Manager.User.FormProgress
         {
             enmLanResult result = enmLanResult.Success;
 
-            m_timer = new Timer(TimerCallback, null, 1000, -1);
+            m_timer = new Timer(TimerCallback, null, 1000, Timeout.Infinite);
 
             bool need_password = Find();
             m_socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
@@ -183,7 +181,7 @@ namespace SyvaTo.Manager.User.FormProgress
             return result;
         }
         /// <summary>
-        /// Reply byte 0 is the response code (145 for a read); the rest is the settings payload
+        /// Reply byte 0 is the response code (the read reply); the rest is the settings payload
         /// handed to the device parser. A null parse result is a read error.
         /// </summary>
         protected enmLanResult Read()
@@ -197,7 +195,7 @@ namespace SyvaTo.Manager.User.FormProgress
             byte[] tempData = new byte[receiveLength - 1];
             Array.Copy(data,1,tempData,0,receiveLength-1);
 
-            if (data[0] == 145)
+            if (data[0] == (byte)CPackets.EProgrammReplyAction.read)
             {
                 if ((theDevice = BaseDevice.OnReadData(tempData)) != null)
                     return enmLanResult.Success;
@@ -215,7 +213,7 @@ namespace SyvaTo.Manager.User.FormProgress
             byte[] tempData = new byte[receiveLength - 1];
             Array.Copy(data, 1, tempData, 0, receiveLength - 1);
 
-            if (data[0] == 152)
+            if (data[0] == (byte)CPackets.EProgrammReplyAction.nrf_read)
             {
                 if ((theDevice = BaseDevice.OnReadData(tempData)) != null)
                     return enmLanResult.Success;
@@ -227,7 +225,7 @@ namespace SyvaTo.Manager.User.FormProgress
             byte[] data = new byte[1024];
             m_socket.SendTo(CPackets.GetWritePacket(device), m_endpoint);
             m_socket.Receive(data);
-            if (data[0] == 146)
+            if (data[0] == (byte)CPackets.EProgrammReplyAction.write)
                 return enmLanResult.Success;
             return enmLanResult.WriteError;
         }
@@ -239,13 +237,13 @@ namespace SyvaTo.Manager.User.FormProgress
             // The reset packet is sent regardless of the write result, before the reply is
             // checked.
             m_socket.SendTo(CPackets.GetNrfResetDevicePacket(), m_endpoint);
-            if (data[0] == 153 && data[1] == 0)
+            if (data[0] == (byte)CPackets.EProgrammReplyAction.nrf_write && data[1] == 0)
                 return enmLanResult.Success;
             else
                 return enmLanResult.WriteError;
         }
         /// <summary>
-        /// Device drives the transfer: each 148 reply carries in byte 1 the next block index
+        /// Device drives the transfer: each fw_write reply carries in byte 1 the next block index
         /// (address = index × 256) and in byte 2 the checksum to echo. For example, index 3 gives
         /// address 768.
         /// </summary>
@@ -255,7 +253,7 @@ namespace SyvaTo.Manager.User.FormProgress
 
             m_socket.SendTo(CPackets.GetFwBeginWritePacket(), m_endpoint);
             m_socket.Receive(data);
-            if (data[0] != 148)
+            if (data[0] != (byte)CPackets.EProgrammReplyAction.fw_write)
                 return enmLanResult.WriteFwError;
 
             int address;
@@ -264,7 +262,7 @@ namespace SyvaTo.Manager.User.FormProgress
             {
                 // Re-armed on every block so the timeout measures one round trip, not the whole
                 // upload.
-                m_timer.Change(1000, -1);
+                m_timer.Change(1000, Timeout.Infinite);
                 address = data[1] << 8;
                 // Once the requested address is past the last byte, the loop ends and the end
                 // packet is sent.
@@ -282,22 +280,22 @@ namespace SyvaTo.Manager.User.FormProgress
                     break;
                 }
             }
-            while (data[0] == 148);
+            while (data[0] == (byte)CPackets.EProgrammReplyAction.fw_write);
 
-            // Reaching here without sendEnd means the device replied with something other than 148
+            // Reaching here without sendEnd means the device replied with something other than fw_write
             // mid-transfer.
             if (!sendEnd)
                 return enmLanResult.WriteFwError;
 
             m_socket.SendTo(CPackets.GetFwEndWritePacket(pFw, address), m_endpoint);
             m_socket.Receive(data);
-            if (data[0] != 149)
+            if (data[0] != (byte)CPackets.EProgrammReplyAction.fw_close_write)
                 return enmLanResult.WriteFwError;
 
             return enmLanResult.Success;
         }
         /// <summary>
-        /// Same block handshake as FwWrite, but codes 154/155/156 are used, byte 1 must stay zero
+        /// Same block handshake as FwWrite, but the nrf_* reply codes are used, byte 1 must stay zero
         /// as a status, and the address and checksum sit one byte later.
         /// </summary>
         protected enmLanResult NrfFwWrite(byte[] pFw)
@@ -305,14 +303,14 @@ namespace SyvaTo.Manager.User.FormProgress
             byte[] data = new byte[1024];
             m_socket.SendTo(CPackets.GetNrfFwBeginWritePacket(), m_endpoint);
             m_socket.Receive(data);
-            if (data[0] != 154)
+            if (data[0] != (byte)CPackets.EProgrammReplyAction.nrf_open_fw_write)
                 return enmLanResult.WriteFwError;
 
             int address;
             bool sendEnd = false;
             do
             {
-                m_timer.Change(1000, -1);
+                m_timer.Change(1000, Timeout.Infinite);
                 if (data[1] != 0)// read failed while the device resets during the firmware update
                     return enmLanResult.WriteFwError;
                 
@@ -330,7 +328,7 @@ namespace SyvaTo.Manager.User.FormProgress
                     break;
                 }
             }
-            while (data[0] == 155 && data[1] == 0);
+            while (data[0] == (byte)CPackets.EProgrammReplyAction.nrf_fw_write && data[1] == 0);
 
             if (!sendEnd)
                 return enmLanResult.WriteFwError;
@@ -340,7 +338,7 @@ namespace SyvaTo.Manager.User.FormProgress
             // The device is reset even when the end reply reports failure.
             m_socket.SendTo(CPackets.GetNrfResetDevicePacket(), m_endpoint);
 
-            if (data[0] == 156 && data[1] == 0)
+            if (data[0] == (byte)CPackets.EProgrammReplyAction.nrf_fw_close_write && data[1] == 0)
                 return enmLanResult.Success;
             else
                 return enmLanResult.WriteFwError;
