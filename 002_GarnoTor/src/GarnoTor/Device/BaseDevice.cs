@@ -97,33 +97,33 @@ namespace GarnoTor.Device
                         switch (cModelInfo.CodeplugVer)
                         {
                             case 1:
-                                if (pData.Length == 188)
+                                if (pData.Length == CSwiftAgent.c_iConfigLen)
                                     cDevice = new CSwiftAgent(pData, ref iOffset);
                                 break;
                             case 2:
-                                if (pData.Length == 208)
+                                if (pData.Length == CSwiftAgentV2.c_iConfigLen)
                                     cDevice = new CSwiftAgentV2(pData, ref iOffset);
                                 break;
                         }
                         break;
                     case EModels.AgentTransfer:
-                        if (pData.Length == 64)
+                        if (pData.Length == CSwiftTransfer.c_iConfigLen)
                             cDevice = new CSwiftAgentTransfer(pData, ref iOffset);
                         break;
                     case EModels.UsbAgentTransfer:
-                        if (pData.Length == 64)
+                        if (pData.Length == CSwiftTransfer.c_iConfigLen)
                             cDevice = new CSwiftUsbAgentTransfer(pData, ref iOffset);
                         break;
                     case EModels.TrackerTransfer:
-                        if (pData.Length == 64)
+                        if (pData.Length == CSwiftTransfer.c_iConfigLen)
                             cDevice = new CSwiftTrackerTransfer(pData, ref iOffset);
                         break;
                     case EModels.SwiftRetranslator:
-                        if (pData.Length == 64)
+                        if (pData.Length == CSwiftTransfer.c_iConfigLen)
                             cDevice = new CSwiftRetranslator(pData, ref iOffset);
                         break;
                     case EModels.SwiftOB:
-                        if (pData.Length == 64)
+                        if (pData.Length == CSwiftTransfer.c_iConfigLen)
                             cDevice = new CSwiftTransfer(pData, ref iOffset);
                         break;
                     case EModels.Swift6:
@@ -137,32 +137,32 @@ namespace GarnoTor.Device
                             cDevice = new CSwift6(pData, ref iOffset);
                         break;
                     case EModels.SwiftIndoorBeacon:
-                        if (pData.Length == 44)
+                        if (pData.Length == CSwiftIndoorBeacon.c_iConfigLen)
                             cDevice = new CSwiftIndoorBeacon(pData, ref iOffset);
                         break;
                     case EModels.SwiftAnalogAgent:
                         switch (cModelInfo.CodeplugVer)
                         {
                             case 1:
-                                if (pData.Length == 660)
+                                if (pData.Length == CSwiftAnalogAgent.c_iConfigLen)
                                     cDevice = new CSwiftAnalogAgent(pData, ref iOffset);
                                 break;
                             case 2:
-                                if (pData.Length == 680)
+                                if (pData.Length == CSwiftAnalogAgentV2.c_iConfigLen)
                                     cDevice = new CSwiftAnalogAgentV2(pData, ref iOffset);
                                 break;
                             case 3:
-                                if (pData.Length == 688)
+                                if (pData.Length == CSwiftAnalogAgentV3.c_iConfigLen)
                                     cDevice = new CSwiftAnalogAgentV3(pData, ref iOffset);
                                 break;
                             // Versions 3, 4 and 5 all use 688 bytes, so only CodeplugVer tells
                             // them apart.
                             case 4:
-                                if (pData.Length == 688)
+                                if (pData.Length == CSwiftAnalogAgentV3.c_iConfigLen)
                                     cDevice = new CSwiftAnalogAgentV4(pData, ref iOffset);
                                 break;
                             case 5:
-                                if (pData.Length == 688)
+                                if (pData.Length == CSwiftAnalogAgentV3.c_iConfigLen)
                                     cDevice = new CSwiftAnalogAgentV5(pData, ref iOffset);
                                 break;
                         }

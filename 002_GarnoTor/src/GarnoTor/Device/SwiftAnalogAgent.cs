@@ -58,7 +58,7 @@ namespace GarnoTor.Device
         /// <summary>
         /// 660 plus 20 bytes for the password block.
         /// </summary>
-        public new const int c_iConfigLen = CSwiftAnalogAgent.c_iConfigLen + 4 + 12 + 4;
+        public new const int c_iConfigLen = CSwiftAnalogAgent.c_iConfigLen + CPassword.c_iConfigLen;
         public CPassword Password { get; set; }
         public override bool IsCorrect
         {
@@ -98,10 +98,9 @@ namespace GarnoTor.Device
     public class CSwiftAnalogAgentV3 : CSwiftAnalogAgentV2
     {
         /// <summary>
-        /// Set directly rather than derived from V2's length; it must be kept equal to V2's length
-        /// plus the pins block size.
+        /// V2's length plus the pins block.
         /// </summary>
-        public new const int c_iConfigLen = 688;
+        public new const int c_iConfigLen = CSwiftAnalogAgentV2.c_iConfigLen + CPinsSettings.c_iConfigLen;
         public CPinsSettings PinsSettings { get; set; }
         public override bool IsCorrect
         {
