@@ -6,7 +6,7 @@ namespace GarnoTor.Device
     public class CPackets
     {
         /// <summary>
-        /// Request opcodes use 0x5X, and each reply opcode is the request code with 0xC0 added
+        /// Request opcodes use 0x5X, and each reply opcode is the request code with 0x40 added
         /// (read 0x51 -&gt; 0x91). The nrf_* codes target the second, radio chip.
         /// </summary>
         public enum EProgrammRequestAction : byte
@@ -79,9 +79,9 @@ namespace GarnoTor.Device
                 ms.WriteByte((byte)EProgrammRequestAction.write);
                 // Three zero bytes pad the header to 4 bytes, so the rendered config starts at
                 // offset 4.
-                ms.WriteByte(new byte());
-                ms.WriteByte(new byte());
-                ms.WriteByte(new byte());
+                ms.WriteByte(0);
+                ms.WriteByte(0);
+                ms.WriteByte(0);
                 device.RenderParameters(ms);
                 return ms.ToArray();
             }
@@ -92,9 +92,9 @@ namespace GarnoTor.Device
             using (var ms = new MemoryStream())
             {
                 ms.WriteByte((byte)EProgrammRequestAction.nrf_write);
-                ms.WriteByte(new byte());
-                ms.WriteByte(new byte());
-                ms.WriteByte(new byte());
+                ms.WriteByte(0);
+                ms.WriteByte(0);
+                ms.WriteByte(0);
                 device.RenderParameters(ms);
                 return ms.ToArray();
             }

@@ -40,7 +40,7 @@ namespace GarnoTor.Device.Properties
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return DeviceId; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { DeviceId = (UInt64)(value); }
+            set { DeviceId = value; }
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace GarnoTor.Device.Properties
             _2_bit = 0x2000
         }
         #endregion
-        #region SRS232E_Party_Type
+        #region SRS232E_Parity_Type
         public enum ERS232ParityType : uint
         {
             EvenParity = 0x0000,
@@ -101,13 +101,13 @@ namespace GarnoTor.Device.Properties
         {
             // The constructor always picks this clock, and BaudRate divisors are computed from the
             // same constant, so both must change together.
-            m_ulMainCLock = d_MainClock_Garcia;
+            m_ulMainClock = d_MainClock_Garcia;
         }
         public CRS232Setting(byte[] pData, ref int iOffset)
             : base(c_iConfigLen, pData, ref iOffset)
         {
             int i = 4;
-            m_ulMainCLock = Helper.ReadLeUInt32(m_pcConfig, ref i);
+            m_ulMainClock = Helper.ReadLeUInt32(m_pcConfig, ref i);
             BaudRate = (ERS232BaudRate)Helper.ReadLeUInt32(m_pcConfig, ref i);
             uint uiControl = Helper.ReadLeUInt32(m_pcConfig, ref i);
             ParityType = (ERS232ParityType)(uiControl & 0x0E00);
@@ -123,7 +123,7 @@ namespace GarnoTor.Device.Properties
         /// Eight 32-bit words: the first (bytes 0-3) is left to CRC, then seven fields follow.
         /// </summary>
         public const int c_iConfigLen = 8 * 4;
-        uint m_ulMainCLock;	//!< The main clock frequency in Hz.
+        uint m_ulMainClock;	//!< The main clock frequency in Hz.
         public ERS232BaudRate BaudRate { get; set; }//   //!< The baudrate to set up SPI and serial free frame communication. calculated from main clock frequency
         public ERS232TimeOut TimeOut { get; set; }
         public ERS232TimeGuard TimeGuard { get; set; }
@@ -138,7 +138,7 @@ namespace GarnoTor.Device.Properties
             // Writing starts at 4, past the checksum word; WriteLeUInt32 advances i by 4 each
             // call.
             int i = 4;
-            Helper.WriteLeUInt32(m_pcConfig, ref i, m_ulMainCLock);
+            Helper.WriteLeUInt32(m_pcConfig, ref i, m_ulMainClock);
             Helper.WriteLeUInt32(m_pcConfig, ref i, (uint)BaudRate); 
             // Parity, stop bits, character length and mode use separate bit ranges, so OR-ing them
             // packs one control word.

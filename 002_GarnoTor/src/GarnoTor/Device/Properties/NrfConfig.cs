@@ -26,7 +26,7 @@ namespace GarnoTor.Device.Properties
         public byte Channel { get; set; }
         public override void RenderParameters(Stream stream)
         {   
-            m_pcConfig[11] = (byte)(Channel);
+            m_pcConfig[11] = Channel;
             // Data rate, power and gain are OR-ed into one byte, so their enum values must not
             // share bits.
             m_pcConfig[13] = (byte)((byte)NrfAirDataRate | (byte)NrfTxPower | (byte)NrfALnaGain );
@@ -63,7 +63,7 @@ namespace GarnoTor.Device.Properties
             // The index-taking overload with a fixed offset writes the ID little-endian at bytes
             // 4-7.
             Helper.WriteLeUInt32(m_pcConfig, 4, ID);
-            m_pcConfig[8] = (byte)(Channel);
+            m_pcConfig[8] = Channel;
             m_pcConfig[9] = (byte)((byte)NrfAirDataRate | (byte)NrfTxPower | (byte)NrfALnaGain);
             CRC();
             stream.Write(m_pcConfig, 0, m_pcConfig.Length);
