@@ -162,7 +162,7 @@ namespace SyvaTo.Manager.User
             this.comboBoxPath.DropDownWidth = 75;
             this.comboBoxPath.Name = "comboBoxPath";
             resources.ApplyResources(this.comboBoxPath, "comboBoxPath");
-            this.comboBoxPath.SelectedIndexChanged += new System.EventHandler(this.optionsCOMPort_combobox_SelectedIndexChanged);
+            this.comboBoxPath.SelectedIndexChanged += new System.EventHandler(this.comboBoxPath_SelectedIndexChanged);
             // 
             // viewMenu
             // 

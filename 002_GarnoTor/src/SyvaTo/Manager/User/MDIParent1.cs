@@ -26,10 +26,10 @@ namespace SyvaTo.Manager.User
         /// Holds the list that the connect callbacks fill, so the callback delegate can reach it
         /// without touching the form.
         /// </summary>
-        private sealed class myArg
+        private sealed class GatewayProbe
         {
             public List<String> listIP;
-            public void DoBroadcastRequest(IAsyncResult ar)
+            public void ConnectCompleted(IAsyncResult ar)
             {
                 // This runs on a thread-pool thread when the connect completes or fails. Only a
                 // connect that EndConnect accepts records the gateway address passed in the state
@@ -115,9 +115,9 @@ namespace SyvaTo.Manager.User
         {
             if (((ToolStripMenuItem)pnSender).Checked == false)
             {
-                foreach (ToolStripMenuItem lToolSripMenuItem in languageToolStripMenuItem.DropDownItems)
+                foreach (ToolStripMenuItem lToolStripMenuItem in languageToolStripMenuItem.DropDownItems)
                 {
-                    lToolSripMenuItem.Checked = false;
+                    lToolStripMenuItem.Checked = false;
                 }
                 ((ToolStripMenuItem)pnSender).Checked = true;
                 // The choice is only kept in memory here. It is written to the config when the
@@ -315,20 +315,20 @@ namespace SyvaTo.Manager.User
         /// address found, or the address the user picks when there are several. It returns null
         /// when none answered or the user cancelled.
         /// </summary>
-        private string GetFirstDeviceByUDPwBroadcastRequest()
+        private string GetFirstDeviceByGatewayProbe()
         {
             NetworkInterface[] listInterfaces;
             List<Socket> listSockets;
             AsyncCallback pfnWorkerCallBack;
 
-            string strFultIP;
+            string strFoundIP;
 
-            myArg mArg = new myArg();
-            mArg.listIP = new List<String>();
+            GatewayProbe probe = new GatewayProbe();
+            probe.listIP = new List<String>();
 
             listInterfaces = NetworkInterface.GetAllNetworkInterfaces();
             listSockets = new List<Socket>();
-            pfnWorkerCallBack = new AsyncCallback(mArg.DoBroadcastRequest);
+            pfnWorkerCallBack = new AsyncCallback(probe.ConnectCompleted);
             foreach (NetworkInterface lInterface in listInterfaces)
             {
                 // Interfaces that are down are skipped. So are interfaces without IPv4 properties,
@@ -365,12 +365,12 @@ namespace SyvaTo.Manager.User
             // Only gateways whose connect callback has fired within these 200 ms are counted. A
             // slower device is missed on this attempt.
             Thread.Sleep(200);
-            strFultIP = null;
+            strFoundIP = null;
             // A copy taken under the lock, so a late answer cannot change the list while it is read.
             List<String> listIP;
-            lock (mArg.listIP)
+            lock (probe.listIP)
             {
-                listIP = new List<String>(mArg.listIP);
+                listIP = new List<String>(probe.listIP);
             }
             
             // With zero answers the user is told and null is returned. With one answer that
@@ -381,7 +381,7 @@ namespace SyvaTo.Manager.User
                     MessageBox.Show(Resource1.strNoCompatibleDevices);
                     break;
                 case 1:
-                    strFultIP = listIP[0];
+                    strFoundIP = listIP[0];
                     break;
                 default:
                     FormDevices lFormDevices = new FormDevices();
@@ -393,16 +393,16 @@ namespace SyvaTo.Manager.User
                     {
                         // Only the first selected row is used. The cell holds the address string
                         // added above.
-                        strFultIP = lFormDevices.dataGridView1.SelectedRows[0].Cells[0].Value as String;
+                        strFoundIP = lFormDevices.dataGridView1.SelectedRows[0].Cells[0].Value as String;
                     }
                     else
                     {
-                        strFultIP = null;
+                        strFoundIP = null;
                     }
                     break;
             }
 
-            return strFultIP;
+            return strFoundIP;
         }
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace SyvaTo.Manager.User
         /// </summary>
         private void ReadDeviceUSB()
         {
-            String strIP = GetFirstDeviceByUDPwBroadcastRequest();
+            String strIP = GetFirstDeviceByGatewayProbe();
 
             if (strIP != null)
             {
@@ -516,7 +516,7 @@ namespace SyvaTo.Manager.User
             }
         }
 
-        private void optionsCOMPort_combobox_SelectedIndexChanged(object sender, EventArgs e)
+        private void comboBoxPath_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The config is saved only on an actual change. Setting Text in the constructor also
             // raises this event.
@@ -581,7 +581,7 @@ namespace SyvaTo.Manager.User
 
         private void WriteDeviceUSB()
         {
-            String strIP = GetFirstDeviceByUDPwBroadcastRequest();
+            String strIP = GetFirstDeviceByGatewayProbe();
 
             if (strIP != null)
             {
@@ -623,7 +623,6 @@ namespace SyvaTo.Manager.User
                         if (strIP == null)
                         {
                             FormSearchDevice lFormSearchDevice = new FormSearchDevice((byte)lChildForm.theBaseDevice.ModelInfo.Model);
-                            // Stamp dropped here: it ran before lTimeOrg was taken, so a failed write kept it.
                             if (lFormSearchDevice.ShowDialog() == DialogResult.OK)
                             {
                                 strIP = lFormSearchDevice.DeviceIP;
@@ -728,7 +727,7 @@ namespace SyvaTo.Manager.User
         /// Each row's Tag holds a firmware image as a byte array. The selected row's Tag is
         /// returned. Null means the dialog was cancelled.
         /// </summary>
-        byte[] GetFirmwareBufferFromFileSystem()
+        byte[] GetAgentFirmwareBuffer()
         {
             byte[] lfwBuf = null;
             int lRow;
@@ -749,7 +748,7 @@ namespace SyvaTo.Manager.User
         /// This offers the transfer, retranslator and test images. The USB and NRF firmware paths
         /// use this list. The LAN path uses the agent list above.
         /// </summary>
-        byte[] GetFirmwareBufferFromFileSystem2()
+        byte[] GetOptionBoardFirmwareBuffer()
         {
             byte[] lfwBuf = null;
             int lRow;
@@ -774,9 +773,9 @@ namespace SyvaTo.Manager.User
             return lfwBuf;
         }
         
-        void updateFirmwareUSB_Click()
+        void updateFirmwareUSB()
         {
-            String strIP = GetFirstDeviceByUDPwBroadcastRequest();
+            String strIP = GetFirstDeviceByGatewayProbe();
             if (strIP != null)
             {
                 byte[] lfwBuf = null;
@@ -784,7 +783,7 @@ namespace SyvaTo.Manager.User
                 // window. When it is on, cancelling the selection aborts the update.
                 if (CConfig.GetConfig().m_fSelectFirmwareEnabled)
                 {
-                    lfwBuf = GetFirmwareBufferFromFileSystem2();
+                    lfwBuf = GetOptionBoardFirmwareBuffer();
                     if (lfwBuf == null)
                     {
                         return;
@@ -818,7 +817,7 @@ namespace SyvaTo.Manager.User
                     byte[] lfwBuf = null;
                     if (CConfig.GetConfig().m_fSelectFirmwareEnabled)
                     {
-                        lfwBuf = GetFirmwareBufferFromFileSystem();
+                        lfwBuf = GetAgentFirmwareBuffer();
                         if (lfwBuf == null)
                         {
                             return;
@@ -869,7 +868,7 @@ namespace SyvaTo.Manager.User
 
                 if (CConfig.GetConfig().m_fSelectFirmwareEnabled)
                 {
-                    lfwBuf = GetFirmwareBufferFromFileSystem2();
+                    lfwBuf = GetOptionBoardFirmwareBuffer();
                     if (lfwBuf == null)
                     {
                         return;
@@ -923,7 +922,7 @@ namespace SyvaTo.Manager.User
                     updateFirmwareLAN();
                     break;
                 case CConfig.EPath.USB:
-                    updateFirmwareUSB_Click();
+                    updateFirmwareUSB();
                     break;
                 case CConfig.EPath.NRF:
                     updateFirmwareNrf();
