@@ -22,7 +22,7 @@ namespace SyvaTo.Manager.User
 
         public string strDeviceIP;
         
-        private List<BaseViewUserControl> ViewDeviseControls;
+        private List<BaseViewUserControl> ViewDeviceControls;
         
         private UserControlViewInfo viewInfo;
 
@@ -38,7 +38,7 @@ namespace SyvaTo.Manager.User
 
             InitializeComponent();
 
-            ViewDeviseControls = new List<BaseViewUserControl>();
+            ViewDeviceControls = new List<BaseViewUserControl>();
 
             this.theBaseDevice = theBaseDevice;
 
@@ -53,18 +53,16 @@ namespace SyvaTo.Manager.User
                 Text += " - " + strFileName;
             }
 
-            // The info page is always the tree root and the first entry in ViewDeviseControls, so
+            // The info page is always the tree root and the first entry in ViewDeviceControls, so
             // it is checked and validated first.
-            BaseViewUserControl ViewInfo = new UserControlViewInfo(theBaseDevice);
-            splitContainer.Panel2.Controls.Add(ViewInfo);
+            // Kept typed so SetProgTime can write the programmed time into its text box.
+            viewInfo = new UserControlViewInfo(theBaseDevice);
+            splitContainer.Panel2.Controls.Add(viewInfo);
 
             TreeNode nd = treeView.Nodes.Add(this.theBaseDevice.ModelInfo.Model.ToString());
-            nd.Tag = ViewInfo;
+            nd.Tag = viewInfo;
             
-            ViewDeviseControls.Add(ViewInfo); // Добавляем в список активных контроллов
-
-            // Kept typed so SetProgTime can write the programmed time into its text box.
-            viewInfo = (UserControlViewInfo)ViewInfo;
+            ViewDeviceControls.Add(viewInfo); // Добавляем в список активных контроллов
 
             switch (this.theBaseDevice.ModelInfo.Model)
             {
@@ -115,7 +113,7 @@ namespace SyvaTo.Manager.User
             // The node caption is the page's own label text.
             TreeNode nd = treeView.Nodes[0].Nodes.Add(e.label1.Text);
             nd.Tag = e;
-            ViewDeviseControls.Add(e);
+            ViewDeviceControls.Add(e);
        }
 
         /// <summary>
@@ -135,7 +133,7 @@ namespace SyvaTo.Manager.User
             bool bModified = false;
 
             // Проверяем есть ли изменения в данных
-            foreach (BaseViewUserControl cnt in ViewDeviseControls)
+            foreach (BaseViewUserControl cnt in ViewDeviceControls)
             {
                 if (cnt.bModifiedFlag)
                 {
@@ -192,7 +190,7 @@ namespace SyvaTo.Manager.User
         public bool UpdateData()
         {
             // Stops at the first page that fails; later pages are not validated in that pass.
-            foreach (BaseViewUserControl cnt in ViewDeviseControls)
+            foreach (BaseViewUserControl cnt in ViewDeviceControls)
             {
                 if (!cnt.UpdateData())
                 {

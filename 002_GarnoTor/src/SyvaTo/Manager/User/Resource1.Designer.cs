@@ -31,8 +31,7 @@ namespace SyvaTo.Manager.User
 			{
 				if (object.ReferenceEquals(resourceMan, null))
 				{
-					ResourceManager e = new ResourceManager("SyvaTo.Manager.User.Resource1", typeof(Resource1).Assembly);
-					resourceMan = e;
+					resourceMan = new ResourceManager("SyvaTo.Manager.User.Resource1", typeof(Resource1).Assembly);
 				}
 				return resourceMan;
 			}

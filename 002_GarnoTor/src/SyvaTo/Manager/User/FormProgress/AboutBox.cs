@@ -138,13 +138,13 @@ namespace SyvaTo.Manager.User.FormProgress
         /// <summary>
         /// Releases designer components only on an explicit dispose, not from the finalizer path.
         /// </summary>
-        protected override void Dispose(bool e)
+        protected override void Dispose(bool disposing)
         {
-            if (e && components != null)
+            if (disposing && components != null)
             {
                 components.Dispose();
             }
-            base.Dispose(e);
+            base.Dispose(disposing);
         }
         #region APP
 
