@@ -21,8 +21,8 @@ namespace SyvaTo.Manager.User
             this.fileMenu = new System.Windows.Forms.ToolStripMenuItem();
             this.openToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.exitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.deviceToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -32,11 +32,11 @@ namespace SyvaTo.Manager.User
             this.updateFirmwareToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.comboBoxPath = new System.Windows.Forms.ToolStripComboBox();
             this.viewMenu = new System.Windows.Forms.ToolStripMenuItem();
-            this.TToolBarToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.sTatusBarToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolBarToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.statusBarToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.optionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.languageToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.enableToolStripMenuItemSaveSettings = new System.Windows.Forms.ToolStripMenuItem();
+            this.enableFirmwareSelectionToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.nrfIPToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripTextBoxIP = new System.Windows.Forms.ToolStripTextBox();
             this.lanPassToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -81,8 +81,8 @@ namespace SyvaTo.Manager.User
             this.fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.openToolStripMenuItem,
             this.toolStripSeparator1,
-            this.saveAsToolStripMenuItem,
             this.saveToolStripMenuItem,
+            this.saveAsToolStripMenuItem,
             this.toolStripSeparator2,
             this.exitToolStripMenuItem});
             resources.ApplyResources(this.fileMenu, "fileMenu");
@@ -99,17 +99,17 @@ namespace SyvaTo.Manager.User
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             resources.ApplyResources(this.toolStripSeparator1, "toolStripSeparator1");
             // 
-            // saveAsToolStripMenuItem
-            // 
-            resources.ApplyResources(this.saveAsToolStripMenuItem, "saveAsToolStripMenuItem");
-            this.saveAsToolStripMenuItem.Name = "saveAsToolStripMenuItem";
-            this.saveAsToolStripMenuItem.Click += new System.EventHandler(this.saveAsToolStripMenuItem_Click);
-            // 
             // saveToolStripMenuItem
             // 
             resources.ApplyResources(this.saveToolStripMenuItem, "saveToolStripMenuItem");
             this.saveToolStripMenuItem.Name = "saveToolStripMenuItem";
             this.saveToolStripMenuItem.Click += new System.EventHandler(this.SaveToolStripMenuItem_Click);
+            // 
+            // saveAsToolStripMenuItem
+            // 
+            resources.ApplyResources(this.saveAsToolStripMenuItem, "saveAsToolStripMenuItem");
+            this.saveAsToolStripMenuItem.Name = "saveAsToolStripMenuItem";
+            this.saveAsToolStripMenuItem.Click += new System.EventHandler(this.saveAsToolStripMenuItem_Click);
             // 
             // toolStripSeparator2
             // 
@@ -167,34 +167,34 @@ namespace SyvaTo.Manager.User
             // viewMenu
             // 
             this.viewMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.TToolBarToolStripMenuItem,
-            this.sTatusBarToolStripMenuItem});
+            this.toolBarToolStripMenuItem,
+            this.statusBarToolStripMenuItem});
             this.viewMenu.Name = "viewMenu";
             resources.ApplyResources(this.viewMenu, "viewMenu");
             // 
-            // TToolBarToolStripMenuItem
+            // toolBarToolStripMenuItem
             // 
-            this.TToolBarToolStripMenuItem.Checked = true;
-            this.TToolBarToolStripMenuItem.CheckOnClick = true;
-            this.TToolBarToolStripMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.TToolBarToolStripMenuItem.Name = "TToolBarToolStripMenuItem";
-            resources.ApplyResources(this.TToolBarToolStripMenuItem, "TToolBarToolStripMenuItem");
-            this.TToolBarToolStripMenuItem.Click += new System.EventHandler(this.TToolBarToolStripMenuItem_Click);
+            this.toolBarToolStripMenuItem.Checked = true;
+            this.toolBarToolStripMenuItem.CheckOnClick = true;
+            this.toolBarToolStripMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.toolBarToolStripMenuItem.Name = "toolBarToolStripMenuItem";
+            resources.ApplyResources(this.toolBarToolStripMenuItem, "toolBarToolStripMenuItem");
+            this.toolBarToolStripMenuItem.Click += new System.EventHandler(this.ToolBarToolStripMenuItem_Click);
             // 
-            // sTatusBarToolStripMenuItem
+            // statusBarToolStripMenuItem
             // 
-            this.sTatusBarToolStripMenuItem.Checked = true;
-            this.sTatusBarToolStripMenuItem.CheckOnClick = true;
-            this.sTatusBarToolStripMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.sTatusBarToolStripMenuItem.Name = "sTatusBarToolStripMenuItem";
-            resources.ApplyResources(this.sTatusBarToolStripMenuItem, "sTatusBarToolStripMenuItem");
-            this.sTatusBarToolStripMenuItem.Click += new System.EventHandler(this.sTatusBarToolStripMenuItem_Click);
+            this.statusBarToolStripMenuItem.Checked = true;
+            this.statusBarToolStripMenuItem.CheckOnClick = true;
+            this.statusBarToolStripMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.statusBarToolStripMenuItem.Name = "statusBarToolStripMenuItem";
+            resources.ApplyResources(this.statusBarToolStripMenuItem, "statusBarToolStripMenuItem");
+            this.statusBarToolStripMenuItem.Click += new System.EventHandler(this.StatusBarToolStripMenuItem_Click);
             // 
             // optionsToolStripMenuItem
             // 
             this.optionsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.languageToolStripMenuItem,
-            this.enableToolStripMenuItemSaveSettings,
+            this.enableFirmwareSelectionToolStripMenuItem,
             this.nrfIPToolStripMenuItem,
             this.lanPassToolStripMenuItem});
             this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
@@ -205,14 +205,14 @@ namespace SyvaTo.Manager.User
             this.languageToolStripMenuItem.Name = "languageToolStripMenuItem";
             resources.ApplyResources(this.languageToolStripMenuItem, "languageToolStripMenuItem");
             // 
-            // enableToolStripMenuItemSaveSettings
+            // enableFirmwareSelectionToolStripMenuItem
             // 
-            this.enableToolStripMenuItemSaveSettings.Checked = true;
-            this.enableToolStripMenuItemSaveSettings.CheckOnClick = true;
-            this.enableToolStripMenuItemSaveSettings.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.enableToolStripMenuItemSaveSettings.Name = "enableToolStripMenuItemSaveSettings";
-            resources.ApplyResources(this.enableToolStripMenuItemSaveSettings, "enableToolStripMenuItemSaveSettings");
-            this.enableToolStripMenuItemSaveSettings.Click += new System.EventHandler(this.enableToolStripMenuItemSaveSettings_Click);
+            this.enableFirmwareSelectionToolStripMenuItem.Checked = true;
+            this.enableFirmwareSelectionToolStripMenuItem.CheckOnClick = true;
+            this.enableFirmwareSelectionToolStripMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.enableFirmwareSelectionToolStripMenuItem.Name = "enableFirmwareSelectionToolStripMenuItem";
+            resources.ApplyResources(this.enableFirmwareSelectionToolStripMenuItem, "enableFirmwareSelectionToolStripMenuItem");
+            this.enableFirmwareSelectionToolStripMenuItem.Click += new System.EventHandler(this.enableFirmwareSelectionToolStripMenuItem_Click);
             // 
             // nrfIPToolStripMenuItem
             // 
@@ -312,7 +312,7 @@ namespace SyvaTo.Manager.User
             this.saveToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             resources.ApplyResources(this.saveToolStripButton, "saveToolStripButton");
             this.saveToolStripButton.Name = "saveToolStripButton";
-            this.saveToolStripButton.Click += new System.EventHandler(this.saveAsToolStripMenuItem_Click);
+            this.saveToolStripButton.Click += new System.EventHandler(this.SaveToolStripMenuItem_Click);
             // 
             // toolStripSeparator4
             // 
@@ -381,12 +381,12 @@ namespace SyvaTo.Manager.User
         private System.Windows.Forms.ToolStripMenuItem tileHorizontalToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem fileMenu;
         private System.Windows.Forms.ToolStripMenuItem openToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem saveAsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveAsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem viewMenu;
-        private System.Windows.Forms.ToolStripMenuItem TToolBarToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem sTatusBarToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem toolBarToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem statusBarToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem optionsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem languageToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem windowsToolStripMenuItem;
@@ -404,7 +404,7 @@ namespace SyvaTo.Manager.User
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
         private System.Windows.Forms.ToolStripMenuItem updateFirmwareToolStripMenuItem;
         private System.Windows.Forms.ToolStripButton writeToolStripButton;
-        private System.Windows.Forms.ToolStripMenuItem enableToolStripMenuItemSaveSettings;
+        private System.Windows.Forms.ToolStripMenuItem enableFirmwareSelectionToolStripMenuItem;
         private System.Windows.Forms.ToolStripComboBox comboBoxPath;
         private System.Windows.Forms.ToolStripButton readToolStripButton;
         private System.Windows.Forms.ToolStripMenuItem nrfIPToolStripMenuItem;

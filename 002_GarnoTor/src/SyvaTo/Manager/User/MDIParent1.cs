@@ -104,7 +104,7 @@ namespace SyvaTo.Manager.User
                     l_tsmi.Click += new EventHandler(this.SelectLanguage);
                 }
             }
-            enableToolStripMenuItemSaveSettings.Checked = CConfig.GetConfig().m_fSelectFirmwareEnabled;
+            enableFirmwareSelectionToolStripMenuItem.Checked = CConfig.GetConfig().m_fSelectFirmwareEnabled;
         }
 
         /// <summary>
@@ -126,13 +126,13 @@ namespace SyvaTo.Manager.User
                 MessageBox.Show( Resource1.strLanguageTogle , "" ,   MessageBoxButtons.OK , MessageBoxIcon.Information );
             }
         }
-        private void enableToolStripMenuItemSaveSettings_Click(object pnSender, EventArgs pnEvent)
+        private void enableFirmwareSelectionToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
         {
             CConfig l_cconf = CConfig.GetConfig();
 
             // CheckOnClick has already toggled Checked when Click fires, so the new state is
             // stored.
-            l_cconf.m_fSelectFirmwareEnabled = enableToolStripMenuItemSaveSettings.Checked;
+            l_cconf.m_fSelectFirmwareEnabled = enableFirmwareSelectionToolStripMenuItem.Checked;
             CConfig.SetConfig();
         }
         private void OpenToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
@@ -183,7 +183,7 @@ namespace SyvaTo.Manager.User
             }
         }
 
-        private void SaveToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
+        private void saveAsToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
         {
             // Mono raises no MdiChildActivate when the last child closes, so the item stays enabled.
             if (ActiveMdiChild == null)
@@ -219,9 +219,9 @@ namespace SyvaTo.Manager.User
         /// <summary>
         /// The toolbar save button is also wired here. With a known file name the file is
         /// overwritten without asking. Otherwise this falls back to the dialog in
-        /// SaveToolStripMenuItem_Click.
+        /// saveAsToolStripMenuItem_Click.
         /// </summary>
-        private void saveAsToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
+        private void SaveToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
         {
             if (ActiveMdiChild == null)
             {
@@ -241,7 +241,7 @@ namespace SyvaTo.Manager.User
             }
             else
             {
-                SaveToolStripMenuItem_Click(pnSender, pnEvent);
+                saveAsToolStripMenuItem_Click(pnSender, pnEvent);
             }
         }
 
@@ -251,14 +251,14 @@ namespace SyvaTo.Manager.User
         }
 
 
-        private void TToolBarToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
+        private void ToolBarToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
         {
-            toolStrip.Visible = TToolBarToolStripMenuItem.Checked;
+            toolStrip.Visible = toolBarToolStripMenuItem.Checked;
         }
 
-        private void sTatusBarToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
+        private void StatusBarToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
         {
-            statusStrip.Visible = sTatusBarToolStripMenuItem.Checked;
+            statusStrip.Visible = statusBarToolStripMenuItem.Checked;
         }
 
         private void CascadeToolStripMenuItem_Click(object pnSender, EventArgs pnEvent)
@@ -292,8 +292,8 @@ namespace SyvaTo.Manager.User
         {
             if (this.ActiveMdiChild == null)
             {
-                saveAsToolStripMenuItem.Enabled = false;
                 saveToolStripMenuItem.Enabled = false;
+                saveAsToolStripMenuItem.Enabled = false;
                 saveToolStripButton.Enabled = false;
                 writeToolStripButton.Enabled = false;
                 writeToolStripMenuItem.Enabled = false;
@@ -301,8 +301,8 @@ namespace SyvaTo.Manager.User
             }
             else
             {
-                saveAsToolStripMenuItem.Enabled = true;
                 saveToolStripMenuItem.Enabled = true;
+                saveAsToolStripMenuItem.Enabled = true;
                 saveToolStripButton.Enabled = true;
                 writeToolStripButton.Enabled = true;
                 writeToolStripMenuItem.Enabled = true;
