@@ -63,9 +63,9 @@ namespace SyvaTo.Manager.User
             // unchanged.
             this.bUpdatedFlag   =  true;
         }
-        // onNewModemSettings() - Event Handler for the new modem settings
+        // onNewPinsSettings() - Event Handler for the new pins settings
         //
-        private void onNewModemSettings(object o, System.EventArgs e)
+        private void onNewPinsSettings(object o, System.EventArgs e)
         {   this.bModifiedFlag  =  true;
             this.bUpdatedFlag   = false;
         }
@@ -111,9 +111,9 @@ namespace SyvaTo.Manager.User
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(UserControlPinsSettings));
             this.CsqDetectPin_comboBoxInput = new System.Windows.Forms.ComboBox();
-            this.label2 = new System.Windows.Forms.Label();
+            this.csqDetectPinLabel = new System.Windows.Forms.Label();
             this.PttPin_comboBoxInput = new System.Windows.Forms.ComboBox();
-            this.label3 = new System.Windows.Forms.Label();
+            this.pttPinLabel = new System.Windows.Forms.Label();
             this.dvcSqDelayIntervalLabel = new System.Windows.Forms.Label();
             this.DvCSqDelayIntervalInput = new System.Windows.Forms.ComboBox();
             this.SuspendLayout();
@@ -122,32 +122,32 @@ namespace SyvaTo.Manager.User
             // 
             resources.ApplyResources(this.label1, "label1");
             // 
-            // csqDetectPinInputComboBox
+            // CsqDetectPin_comboBoxInput
             // 
             this.CsqDetectPin_comboBoxInput.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.CsqDetectPin_comboBoxInput.FormattingEnabled = true;
             resources.ApplyResources(this.CsqDetectPin_comboBoxInput, "CsqDetectPin_comboBoxInput");
             this.CsqDetectPin_comboBoxInput.Name = "CsqDetectPin_comboBoxInput";
             this.CsqDetectPin_comboBoxInput.Sorted = true;
-            this.CsqDetectPin_comboBoxInput.SelectedIndexChanged += new System.EventHandler(this.onNewModemSettings);
+            this.CsqDetectPin_comboBoxInput.SelectedIndexChanged += new System.EventHandler(this.onNewPinsSettings);
             // 
             // csqDetectPinLabel
             // 
-            resources.ApplyResources(this.label2, "csqDetectPinLabel");
-            this.label2.Name = "label2";
+            resources.ApplyResources(this.csqDetectPinLabel, "csqDetectPinLabel");
+            this.csqDetectPinLabel.Name = "csqDetectPinLabel";
             // 
-            // pttPinInputComboBox
+            // PttPin_comboBoxInput
             // 
             this.PttPin_comboBoxInput.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.PttPin_comboBoxInput.FormattingEnabled = true;
             resources.ApplyResources(this.PttPin_comboBoxInput, "PttPin_comboBoxInput");
             this.PttPin_comboBoxInput.Name = "PttPin_comboBoxInput";
-            this.PttPin_comboBoxInput.SelectedIndexChanged += new System.EventHandler(this.onNewModemSettings);
+            this.PttPin_comboBoxInput.SelectedIndexChanged += new System.EventHandler(this.onNewPinsSettings);
             // 
-            // label3
+            // pttPinLabel
             // 
-            resources.ApplyResources(this.label3, "label3");
-            this.label3.Name = "label3";
+            resources.ApplyResources(this.pttPinLabel, "pttPinLabel");
+            this.pttPinLabel.Name = "pttPinLabel";
             // 
             // dvcSqDelayIntervalLabel
             // 
@@ -160,7 +160,7 @@ namespace SyvaTo.Manager.User
             this.DvCSqDelayIntervalInput.FormattingEnabled = true;
             resources.ApplyResources(this.DvCSqDelayIntervalInput, "DvCSqDelayIntervalInput");
             this.DvCSqDelayIntervalInput.Name = "DvCSqDelayIntervalInput";
-            this.DvCSqDelayIntervalInput.SelectedIndexChanged += new System.EventHandler(this.onNewModemSettings);
+            this.DvCSqDelayIntervalInput.SelectedIndexChanged += new System.EventHandler(this.onNewPinsSettings);
             // 
             // UserControlPinsSettings
             // 
@@ -169,14 +169,14 @@ namespace SyvaTo.Manager.User
             this.Controls.Add(this.DvCSqDelayIntervalInput);
             this.Controls.Add(this.dvcSqDelayIntervalLabel);
             this.Controls.Add(this.PttPin_comboBoxInput);
-            this.Controls.Add(this.label3);
+            this.Controls.Add(this.pttPinLabel);
             this.Controls.Add(this.CsqDetectPin_comboBoxInput);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.csqDetectPinLabel);
             this.Name = "UserControlPinsSettings";
             this.Controls.SetChildIndex(this.label1, 0);
-            this.Controls.SetChildIndex(this.label2, 0);
+            this.Controls.SetChildIndex(this.csqDetectPinLabel, 0);
             this.Controls.SetChildIndex(this.CsqDetectPin_comboBoxInput, 0);
-            this.Controls.SetChildIndex(this.label3, 0);
+            this.Controls.SetChildIndex(this.pttPinLabel, 0);
             this.Controls.SetChildIndex(this.PttPin_comboBoxInput, 0);
             this.Controls.SetChildIndex(this.dvcSqDelayIntervalLabel, 0);
             this.Controls.SetChildIndex(this.DvCSqDelayIntervalInput, 0);
@@ -186,9 +186,9 @@ namespace SyvaTo.Manager.User
 
         private ComboBox            CsqDetectPin_comboBoxInput;
         private System.ComponentModel.IContainer components;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label csqDetectPinLabel;
         private System.Windows.Forms.ComboBox PttPin_comboBoxInput;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label pttPinLabel;
         private System.Windows.Forms.Label dvcSqDelayIntervalLabel;
         private System.Windows.Forms.ComboBox DvCSqDelayIntervalInput;
     }
