@@ -8,24 +8,24 @@ namespace SyvaTo.Manager.User
     /// </summary>
     public class CItem
     {
-        private object _o;
+        private object _value;
 
-        public object o
+        public object Value
             {
-            get { return _o; }
-            private set { _o = value; }
+            get { return _value; }
+            private set { _value = value; }
             }
 
         public CItem (object o)
 	      {
-              this.o = o;
+              this.Value = o;
           }
         
         public override string ToString()
         {
             // Looks up the string by the value's name; an unknown key returns null, and a null
             // value throws.
-            return Resource1.ResourceManager.GetString(o.ToString(), Resource1.Culture);
+            return Resource1.ResourceManager.GetString(Value.ToString(), Resource1.Culture);
         }
 
         public static string ToString(object o) 

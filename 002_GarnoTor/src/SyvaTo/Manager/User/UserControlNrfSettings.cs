@@ -69,9 +69,9 @@ namespace SyvaTo.Manager.User
             {
                 // Every combo needs a selection here, because a null SelectedItem makes the member
                 // access or the unboxing throw.
-                this.m_TheNrfConfig.NrfALnaGain           = (ENrfALnaGain)(this.aLnaGain_comboBoxInput.SelectedItem as CItem).o;
-                this.m_TheNrfConfig.NrfAirDataRate        = (ENrfAirDataRate)(this.dataRate_comboBoxInput.SelectedItem as CItem).o;
-                this.m_TheNrfConfig.NrfTxPower            = (ENrfTxPower)(this.txPower_comboBoxInput.SelectedItem as CItem).o;
+                this.m_TheNrfConfig.NrfALnaGain           = (ENrfALnaGain)(this.aLnaGain_comboBoxInput.SelectedItem as CItem).Value;
+                this.m_TheNrfConfig.NrfAirDataRate        = (ENrfAirDataRate)(this.dataRate_comboBoxInput.SelectedItem as CItem).Value;
+                this.m_TheNrfConfig.NrfTxPower            = (ENrfTxPower)(this.txPower_comboBoxInput.SelectedItem as CItem).Value;
                 // The item is a boxed int, so it is unboxed to int before narrowing, since
                 // unboxing straight to byte would throw. Every listed value fits in a byte, e.g.
                 // 125 stays 125.

@@ -79,12 +79,12 @@ namespace SyvaTo.Manager.User
             {
                 // Both pin combos must hold a selection here, or reading the member of a null
                 // CItem throws.
-                this.m_ThePinsSettings.CsqDetectPin    = (CPinsSettings.ECsqDetectPin)(this.CsqDetectPin_comboBoxInput.SelectedItem as CItem).o;
-                this.m_ThePinsSettings.PttPin       = (CPinsSettings.EPttPin)(this.PttPin_comboBoxInput.SelectedItem as CItem).o;
+                this.m_ThePinsSettings.CsqDetectPin    = (CPinsSettings.ECsqDetectPin)(this.CsqDetectPin_comboBoxInput.SelectedItem as CItem).Value;
+                this.m_ThePinsSettings.PttPin       = (CPinsSettings.EPttPin)(this.PttPin_comboBoxInput.SelectedItem as CItem).Value;
                 // Null unless the agent is CSwiftAnalogAgentV5, in which case the stored delay is
                 // kept as it was.
                 if (this.DvCSqDelayIntervalInput.SelectedItem != null)
-                    this.m_ThePinsSettings.CsqDetectDelay = (CPinsSettings.ECsqDetectDelay)(this.DvCSqDelayIntervalInput.SelectedItem as CItem).o;
+                    this.m_ThePinsSettings.CsqDetectDelay = (CPinsSettings.ECsqDetectDelay)(this.DvCSqDelayIntervalInput.SelectedItem as CItem).Value;
                 
                 this.bUpdatedFlag       =   true;
                 this.bModifiedFlag      =  false;

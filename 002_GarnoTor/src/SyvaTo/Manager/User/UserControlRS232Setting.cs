@@ -251,13 +251,13 @@ namespace SyvaTo.Manager.User
             {
                 // Every combo must have a selected item here. A null SelectedItem would throw on
                 // the cast.
-                settingObj.BaudRate = (CRS232Setting.ERS232BaudRate)((CItem)comboBoxRS232BaudRate.SelectedItem).o;
-                settingObj.CharacterLength = (CRS232Setting.ERS232CharacterLength)((CItem)comboBoxRS232CharacterLength.SelectedItem).o;
-                settingObj.ParityType = (CRS232Setting.ERS232ParityType)((CItem)comboBoxRS232ParityType.SelectedItem).o;
-                settingObj.NumberOfStopBits = (CRS232Setting.ERS232NumberOfStopBits)((CItem)comboBoxRS232NumberOfStopBits.SelectedItem).o;
+                settingObj.BaudRate = (CRS232Setting.ERS232BaudRate)((CItem)comboBoxRS232BaudRate.SelectedItem).Value;
+                settingObj.CharacterLength = (CRS232Setting.ERS232CharacterLength)((CItem)comboBoxRS232CharacterLength.SelectedItem).Value;
+                settingObj.ParityType = (CRS232Setting.ERS232ParityType)((CItem)comboBoxRS232ParityType.SelectedItem).Value;
+                settingObj.NumberOfStopBits = (CRS232Setting.ERS232NumberOfStopBits)((CItem)comboBoxRS232NumberOfStopBits.SelectedItem).Value;
                 settingObj.TimeOut = (CRS232Setting.ERS232TimeOut)(uint)comboBoxRS232TimeOut.SelectedItem;
-                settingObj.TimeGuard = (CRS232Setting.ERS232TimeGuard)((CItem)comboBoxRS232TimeGuard.SelectedItem).o;
-                settingObj.UsartMode = (CRS232Setting.ERS232UsartMode)((CItem)comboBoxRS232UsartMode.SelectedItem).o;
+                settingObj.TimeGuard = (CRS232Setting.ERS232TimeGuard)((CItem)comboBoxRS232TimeGuard.SelectedItem).Value;
+                settingObj.UsartMode = (CRS232Setting.ERS232UsartMode)((CItem)comboBoxRS232UsartMode.SelectedItem).Value;
                 bUpdatedFlag = true;
                 bModifiedFlag = false;
             }
