@@ -126,7 +126,7 @@ namespace GarnoTor.Tests
         }
 
         [Fact]
-        public void Job6_ReadByUsb_OpensTheBoardsCodeplug()
+        public void ReadByUsb_OpensTheBoardsCodeplug()
         {
             var form = new SyvaTo.Manager.User.Usb.FormUSB(Ip);
             Assert.Equal(DialogResult.OK, Show(form));
@@ -134,7 +134,7 @@ namespace GarnoTor.Tests
         }
 
         [Fact]
-        public void Job7_WriteByUsb_TheBoardKeepsTheEditedCodeplug()
+        public void WriteByUsb_TheBoardKeepsTheEditedCodeplug()
         {
             var form = new Programming.DeviceWriteForm(Ip, Device(42));
             Assert.Equal(DialogResult.OK, Show(form));
@@ -142,7 +142,7 @@ namespace GarnoTor.Tests
         }
 
         [Fact]
-        public void Job8_FirmwareByUsb_ImagePickedByFirmwareVersionReachesTheBoard()
+        public void FirmwareByUsb_ImagePickedByFirmwareVersionReachesTheBoard()
         {
             string file = Path.GetTempFileName();
             board.FirmwareOut = file;
